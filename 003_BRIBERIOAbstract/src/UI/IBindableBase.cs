@@ -1,0 +1,6 @@
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+
+namespace BRIBERIO.Abstract.UI
+{
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using Awesomium.Core;
+using System.ComponentModel;
+
+namespace BRIBERIO.Chromium
+{
+    /// <summary>
+    /// Counts background requests in flight in a process-wide static, which the page reads to
+    /// decide whether navigation has settled.
+    /// </summary>
+    public class Interceptor:IResourceInterceptor
+    {
+        public static HashSet<string> Hosts = new HashSet<string>();
+        public static volatile int RequestsCount = 0;
+
+        public ResourceResponse OnRequest(ResourceRequest request)
+        {
+            var response = ResourceResponse.Create(request.Url.ToString());
+
+            // Only requests whose extra headers contain XMLHttpRequest are counted.
+            if (request.ExtraHeaders.Contains("XMLHttpRequest"))
+            {
+                response.PropertyChanged += RespOnPropertyChanged;
+                // ++ and -- on a volatile field are not atomic, so concurrent requests can leave
+                // the count off.
+                RequestsCount++;
+            }
+            return response;
+
+        }
+
+        private void RespOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            if (propertyChangedEventArgs.PropertyName == "IsDisposed")
+            {
+                var rr = sender as ResourceResponse;
+                if (rr != null && rr.IsDisposed)
+                {                   
+                    // The count drops only once the response's IsDisposed change fires and the
+                    // response really is disposed.
+                    RequestsCount--;
+                }
+            }
+        }
+
+        public bool OnFilterNavigation(NavigationRequest request)
+        {
+            // Returning false lets every navigation through.
+            return false;
+        }
+    }
+
+}

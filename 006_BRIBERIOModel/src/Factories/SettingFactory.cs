@@ -1,0 +1,16 @@
+namespace BRIBERIO.Model.Factories
+{
+    public class SettingFactory
+    {
+        /// <summary>
+        /// Value is an untyped object; readers must cast it themselves.
+        /// </summary>
+        public static Settings CreateSetting(string name, object value, string userId)
+        {
+            var vc = ModelFactory.Create<Settings>(name, userId);
+            vc.Value = value;
+
+            return vc;
+        }
+    }
+}

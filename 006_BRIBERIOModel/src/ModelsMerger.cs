@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using System.Collections;
+using System.Collections.Generic;
+using BRIBERIO.Abstract;
+using System.Text;
+using BRIBERIO.Utils.Extensions;
+
+namespace BRIBERIO.Model
+{
+    public static class ModelsMerger
+    {
+        /// <summary>
+        /// Appends items whose Id is not already in destination and returns how many were added.
+        /// </summary>
+        public static int Merge(IList destination, IList newItems)
+        {
+            int newItemsCount = 0;
+            // ToDictionary throws if destination holds two items with the same Id.
+            var destinationDictionary = destination.OfType<ModelBase>().ToDictionary(x => x.Id);
+            
+            foreach (var item in newItems)
+            {
+                // Any item that is not a ModelBase leaves mi null, and mi.Id then throws.
+                var mi = item as ModelBase;
+
+                if (!destinationDictionary.ContainsKey(mi.Id))
+                {
+                    // This duplicate-name test trims and ignores case, but the loop below compares
+                    // exactly.
+                    if (destinationDictionary.Values.Any(x => string.Equals(mi.Name.Trim(), x.Name.Trim(), StringComparison.OrdinalIgnoreCase)))
+                    {
+                        var tryNumber = 0;
+                        var newName = mi.Name;
+
+                        // Example: with "A" and "A(1)" taken, the name becomes "A(2)".
+                        while (destinationDictionary.Values.Any(x => x.Name == newName))
+                        {
+                            tryNumber++;
+                            newName = getNewName(tryNumber, mi.Name);
+                        }
+
+                        // Renaming changes the imported object itself.
+                        mi.Name = newName;
+                    }
+                    // Items added here are not put into the dictionary, so two new items can end
+                    // up with the same name.
+                    newItemsCount++;
+                    destination.Add(item);
+                }
+            }
+            return newItemsCount;
+        }
+
+        private static string getNewName(int tryNumber, string name)
+        {
+            // Zero or less returns the name unchanged; the merge loop starts at 1.
+            if (tryNumber > 0)
+            {
+                var sb = new StringBuilder(name);
+
+                return sb.Append('(').Append(tryNumber).Append(')').ToString();
+            }
+            else
+            {
+                return name;
+            }
+        }
+    }
+}
