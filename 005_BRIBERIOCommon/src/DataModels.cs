@@ -32,7 +32,17 @@ namespace BRIBERIO.Common
         /// <summary>
         /// The failed
         /// </summary>
-        Failed
+        Failed,
+
+        Ready,
+
+        Successed,
+
+        Warning,
+
+        Error,
+
+        Ignored
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace BRIBERIO.Model
         /// <summary>
         /// Appends items whose Id is not already in destination and returns how many were added.
         /// </summary>
-        public static int Merge(IList destination, IList newItems)
+        public static int Merge(this IList destination, IList newItems)
         {
             int newItemsCount = 0;
             // ToDictionary throws if destination holds two items with the same Id.

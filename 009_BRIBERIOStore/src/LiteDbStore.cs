@@ -70,7 +70,7 @@ namespace BRIBERIO.Store
                 {
                     if (!items.Any(x => x.Id == exist.Id))
                     {
-                        liteCollection.Delete(x => x.Id == exist.Id);
+                        liteCollection.DeleteMany(x => x.Id == exist.Id);
                     }
                 }
                 liteDatabase.Commit();

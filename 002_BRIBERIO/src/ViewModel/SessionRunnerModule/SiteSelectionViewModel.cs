@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Microsoft.Practices.ObjectBuilder2;
 using BRIBERIO.Extensions;
 using BRIBERIO.Model;
 using BRIBERIO.MVVM;
