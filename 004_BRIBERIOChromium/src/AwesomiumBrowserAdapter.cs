@@ -16,6 +16,7 @@ using BRIBERIO.Tools.Web;
 using BRIBERIO.Utils;
 using BRIBERIO.Utils.Nlog;
 using BRIBERIO.ViewModel;
+using UrlEventArgs = BRIBERIO.Common.UrlEventArgs;
 
 namespace BRIBERIO.Chromium
 {

@@ -6,6 +6,7 @@ using BRIBERIO.Common;
 using BRIBERIO.Ioc;
 using BRIBERIO.Tools.Api.BrowserTypes;
 using BRIBERIO.Utils.Nlog;
+using UrlEventArgs = BRIBERIO.Common.UrlEventArgs;
 
 namespace BRIBERIO.Chromium
 {

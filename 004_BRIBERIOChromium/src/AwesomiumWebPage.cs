@@ -12,6 +12,7 @@ using BRIBERIO.Ioc;
 using BRIBERIO.Tools.Web;
 using BRIBERIO.Utils.Extensions;
 using BRIBERIO.Utils.Nlog;
+using UrlEventArgs = Awesomium.Core.UrlEventArgs;
 
 namespace BRIBERIO.Chromium
 {

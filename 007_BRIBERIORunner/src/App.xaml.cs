@@ -122,7 +122,7 @@ namespace BRIBERIO.Runner
             if (this.Process != null)
             {
                 RunnerProcessService.Instance.Delete(this.Process as RunnerProcess);
-                Process = RunnerProcessService.Instance.Find(Process.Id) as IRunnerProcess;
+                Process = RunnerProcessService.Instance.Find(Process.Id).FirstOrDefault();
                 LogsManager.I<App>("process is finished");
             }
         }

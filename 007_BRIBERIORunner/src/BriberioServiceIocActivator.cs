@@ -41,6 +41,7 @@ namespace BRIBERIO.Runner
                   // Resolved UI work is routed through the application dispatcher by
                   // ServiceUiAdapter.
                   uc.RegisterInstance<IUiAdapter>(new ServiceUiAdapter());
+                  uc.RegisterInstance<IUserNotificationAdapter>(new ConsoleNotificationAdapter());
               })
             };
         }

@@ -90,6 +90,7 @@ namespace BRIBERIO.Runner
                 var password = args.FirstOrDefault(x => x.StartsWith("password=", StringComparison.OrdinalIgnoreCase));
                 var contexts = args.FirstOrDefault(x => x.StartsWith("contexts=", StringComparison.OrdinalIgnoreCase));
                 var browsers = args.FirstOrDefault(x => x.StartsWith("browsers=", StringComparison.OrdinalIgnoreCase));
+                var process = args.FirstOrDefault(x => x.StartsWith("process=", StringComparison.OrdinalIgnoreCase));
 
                 // Split('=')[1] keeps only the text between the first and second '=', so
                 // "domain=a=b" yields "a".
@@ -117,8 +118,13 @@ namespace BRIBERIO.Runner
                 if (browsers != null)
                     CommandsExecutor.App.Browsers = browsers.Split('=')[1].Split(',');
 
-                // Run is called whether or not any settings were given, and a normal return ends
-                // the process with exit code 0.
+                if (process != null)
+                    CommandsExecutor.App.ProcessId = process.Split('=')[1];
+
+                // Run is called only when arguments were given, and a normal return ends the
+                // process with exit code 0. Without arguments the interactive console starts.
+                if (args.Length == 0)
+                    return;
                 commandsExecutor.Run();
                 Environment.Exit(0);
             }

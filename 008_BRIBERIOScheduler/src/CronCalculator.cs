@@ -1,4 +1,3 @@
-using CronExpressionDescriptor;
 using Quartz;
 using BRIBERIO.Abstract;
 using BRIBERIO.Abstract.Schedule;
@@ -18,8 +17,6 @@ namespace BRIBERIO.Scheduler
 
         public DateTime NextFire(DateTime from, string cron)
         {
-            var options = new Options();
-            var expParser = new ExpressionParser(cron, options);
             var cron_expression = new CronExpression(cron);
 
             var next_timezone_offset = cron_expression.GetNextValidTimeAfter(from);

@@ -3,6 +3,7 @@ using BRIBERIO.API.XLOOAPI;
 using BRIBERIO.Utils;
 using BRIBERIO.Utils.Nlog;
 using System;
+using System.Threading.Tasks;
 
 namespace BRIBERIO.Scheduler
 {
@@ -11,7 +12,7 @@ namespace BRIBERIO.Scheduler
         /// <summary>
         /// Fired every minute by the service scheduler set up in QuartzScheduler.scheduleAuth.
         /// </summary>
-        public async void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
 
             LogsManager.I<QuartzAuthJob>("auth with " + ObnelioApi.Instance.Domain);

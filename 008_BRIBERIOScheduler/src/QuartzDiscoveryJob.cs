@@ -3,12 +3,13 @@ using BRIBERIO.Abstract.Schedule;
 using BRIBERIO.Ioc;
 using BRIBERIO.Utils;
 using BRIBERIO.Utils.Nlog;
+using System.Threading.Tasks;
 
 namespace BRIBERIO.Scheduler
 {
     public class QuartzDiscoveryJob : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             LogsManager.I<QuartzDiscoveryJob>("discovery");
 
@@ -16,6 +17,7 @@ namespace BRIBERIO.Scheduler
             // scheduler is registered.
             BRIBERIO.Abstract.Schedule.IScheduler impl = BRIBERIO.Ioc.IocCore.Instance.Resolve<BRIBERIO.Abstract.Schedule.IScheduler>();
             impl.DiscoverSchedules();
+            return Task.CompletedTask;
         }
     }
 }

@@ -9,10 +9,11 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace BRIBERIO.Scheduler
 {
-    public class QuartzJob : IRunnerJob
+    public class QuartzJob : IJob, IRunnerJob
     {
         public IRunnerProcess Process { get; set; }
 
@@ -37,8 +38,10 @@ namespace BRIBERIO.Scheduler
                 LogsManager.E<QuartzJob>("interruption error", e);
             }
         }
-        public async void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
+            // Quartz 3 has no IInterruptableJob: interrupting the job cancels its token, which stops the run.
+            context.CancellationToken.Register(Interrupt);
             Stopwatch sw = Stopwatch.StartNew();
             try
             {
@@ -70,19 +73,21 @@ namespace BRIBERIO.Scheduler
                         // With an empty cron (a repeat-count schedule) this throws inside the try,
                         // so nothing is saved and only an error is logged.
                         model.NextFire = _calculator.NextFire(DateTime.Now, cron);
+                        // The store writes a record only when its Etag has changed.
+                        model.Etag = Guid.NewGuid().ToString("N");
 
                         BRIBERIO.Services.ScheduleService.Instance.Save(model);
                     }                    
                 }
 
-                // This loop polls once a minute and ends only if Process becomes null; the Find
-                // result is never stored.
+                // This loop polls once a minute and ends when the runner has deleted its record,
+                // which it does when the run ends.
                 while (monitor.Process != null)
                 {
                     LogsManager.I<QuartzJob>("waiting for process");
 
                     Thread.Sleep(60000);
-                    BRIBERIO.Services.RunnerProcessService.Instance.Find(monitor.Process.Id);
+                    monitor.Process = BRIBERIO.Services.RunnerProcessService.Instance.Find(monitor.Process.Id).FirstOrDefault();
                 }
             }
             catch (Exception e)

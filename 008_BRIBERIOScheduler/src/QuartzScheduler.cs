@@ -1,5 +1,4 @@
 using Quartz;
-using Quartz.Collection;
 using Quartz.Impl;
 using Quartz.Impl.Matchers;
 using Quartz.Util;
@@ -39,6 +38,7 @@ namespace BRIBERIO.Scheduler
             NameValueCollection props = new NameValueCollection
               {
                 { "quartz.threadPool.type", "Quartz.Simpl.SimpleThreadPool, Quartz" },
+                { "quartz.scheduler.instanceName", id },
                 { "quartz.scheduler.instanceId", id },
                 { "quartz.threadPool.threadPriority", "Normal" },
                 { "quartz.jobStore.misfireThreshold", "60000" },
@@ -51,7 +51,7 @@ namespace BRIBERIO.Scheduler
 
             StdSchedulerFactory factory = new StdSchedulerFactory(props);
 
-            return factory.GetScheduler();
+            return factory.GetScheduler().Result;
         }
 
         private void scheduleDiscovery()
@@ -67,7 +67,7 @@ namespace BRIBERIO.Scheduler
                                              .WithIntervalInMinutes(1))
                                           .Build();
 
-            _serviceScheduler.ScheduleJob(job, trigger);
+            _serviceScheduler.ScheduleJob(job, trigger).Wait();
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace BRIBERIO.Scheduler
 
             // replace=true lets the once-a-minute discovery save each schedule again without a
             // duplicate-key error.
-            _scheduler.ScheduleJob(jobDetail, new Quartz.Collection.HashSet<ITrigger>() { trigger },true);            
+            _scheduler.ScheduleJob(jobDetail, new HashSet<ITrigger>() { trigger },true).Wait();            
 
             LogsManager.I<QuartzScheduler>("scheduled or replaced");
         }
@@ -184,8 +184,8 @@ namespace BRIBERIO.Scheduler
         public void Start()
         {            
             LogsManager.I<QuartzScheduler>("start schedulers");
-            _scheduler.Start();
-            _serviceScheduler.Start();
+            _scheduler.Start().Wait();
+            _serviceScheduler.Start().Wait();
 
             LogsManager.I<QuartzScheduler>("schedulers are started");
         }
@@ -197,12 +197,12 @@ namespace BRIBERIO.Scheduler
             // Shutdown(false) does not wait for running jobs; an unstarted scheduler is skipped.
             if(_scheduler != null && _scheduler.IsStarted)
             {
-                _scheduler.Shutdown(false);
+                _scheduler.Shutdown(false).Wait();
             }
 
             if(_serviceScheduler != null && _serviceScheduler.IsStarted)
             {
-                _serviceScheduler.Shutdown(false);
+                _serviceScheduler.Shutdown(false).Wait();
             }
 
             LogsManager.I<QuartzScheduler>("schedulers are shutdowned");
@@ -221,7 +221,7 @@ namespace BRIBERIO.Scheduler
                                              .WithIntervalInMinutes(1))
                                           .Build();
 
-            _serviceScheduler.ScheduleJob(job, trigger);
+            _serviceScheduler.ScheduleJob(job, trigger).Wait();
         }
     }
 }

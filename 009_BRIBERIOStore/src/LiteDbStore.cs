@@ -18,6 +18,14 @@ namespace BRIBERIO.Store
     {
         public static String Path { get; set; }
 
+        /// <summary>
+        /// A validator's Behavior is a Type, stored by its assembly-qualified name.
+        /// </summary>
+        static Lite()
+        {
+            BsonMapper.Global.RegisterType<Type>(t => t.AssemblyQualifiedName, b => Type.GetType(b.AsString));
+        }
+
         public static LiteDatabase Db()
         {
             Path = IocCore.Instance.Resolve<IDatabaseDefinition>().Get();

@@ -10,8 +10,16 @@ namespace BRIBERIO.Utils
     {
         public const string SNAPSHOT_EXTENSION = ".snap";
 
-        public static string DataDirectory { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BRIBERIO") + Path.DirectorySeparatorChar;
+        private static string _dataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BRIBERIO") + Path.DirectorySeparatorChar;
+
+        /// <summary>
+        /// Created when it is read, so the store can open its file there.
+        /// </summary>
+        public static string DataDirectory
+        {
+            get { Directory.CreateDirectory(_dataDirectory); return _dataDirectory; }
+            set { _dataDirectory = value; }
+        }
 
         public static string SnapshotsDirectory => Path.Combine(DataDirectory, "snapshots") + Path.DirectorySeparatorChar;
 

@@ -6,6 +6,7 @@ using BRIBERIO.Model;
 using BRIBERIO.Tools.Mvvm;
 using BRIBERIO.ViewModel.PageModule;
 using SitesValidationTool.Utils;
+using Page = BRIBERIO.Model.Page;
 
 namespace SitesValidationTool.UI.Grids
 {

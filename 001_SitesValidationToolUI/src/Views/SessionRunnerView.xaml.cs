@@ -13,6 +13,7 @@ using BRIBERIO.Services;
 using BRIBERIO.Utils.Nlog;
 using BRIBERIO.ViewModel;
 using BRIBERIO.ViewModel.Abstractions;
+using BRIBERIO.ViewModel.ContextModule;
 using BRIBERIO.ViewModel.SessionRunnerModule;
 
 namespace SitesValidationTool.UI.Views
@@ -136,6 +137,20 @@ namespace SitesValidationTool.UI.Views
 
 		private void LogExpander_OnExpanded(object sender, RoutedEventArgs e)
 		{
+		}
+
+		/// <summary>
+		/// Runs the context picked in the menu with the picked browser.
+		/// </summary>
+		private async void Run_OnClick(object sender, RoutedEventArgs e)
+		{
+			var item = ContextsBox.SelectedItem as ContextListItemViewModel;
+			if (item == null || SessionRunnerViewModel.Browser == null)
+			{
+				MessageBox.Show("Select a context and a browser.");
+				return;
+			}
+			await SessionRunnerViewModel.RunAsync(item.Model);
 		}
 
 	    object IViewAdapter.DataContext

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using BRIBERIO.Abstractions.UIAbstractions;
+using BRIBERIO.ViewModel.Auth;
 
 namespace SitesValidationTool.UI.Views
 {
@@ -15,6 +16,19 @@ namespace SitesValidationTool.UI.Views
 		public SignInView()
 		{
 			InitializeComponent();
+		}
+
+		/// <summary>
+		/// On success the view model's setup action opens the program; a refusal is shown here.
+		/// </summary>
+		private async void SignIn_OnClick(object sender, RoutedEventArgs e)
+		{
+			var viewModel = DataContext as SigninInViewModel;
+			if (viewModel == null)
+				return;
+			var response = await viewModel.SigningIn();
+			if (string.IsNullOrEmpty(response.token))
+				MessageBox.Show(response.error_message);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Windows;
+using BRIBERIO.Abstract.UI;
 using BRIBERIO.Abstractions.UIAbstractions;
 using MahApps.Metro.Controls;
 
@@ -9,7 +10,10 @@ namespace SitesValidationTool.UI.Windows
         public SettingsWindow()
         {
             InitializeComponent();
+            Closed += (sender, args) => OnClosing?.Invoke(this, args);
         }
+
+        public System.EventHandler OnClosing { get; set; }
 
         /// <summary>
         /// Explicit IWindowAdapter members forward to MetroWindow, so callers can drive the window

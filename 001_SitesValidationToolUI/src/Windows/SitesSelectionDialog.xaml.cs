@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using BRIBERIO.Abstract.UI;
 using BRIBERIO.Abstractions.UIAbstractions;
 using MahApps.Metro.Controls;
 
@@ -12,7 +13,10 @@ namespace SitesValidationTool.UI.Windows
         {
             InitializeComponent();
             this.DataContextChanged += OnDataContextChanged;
+            Closed += (sender, args) => OnClosing?.Invoke(this, args);
         }
+
+        public EventHandler OnClosing { get; set; }
 
         /// <summary>
         /// Only writes the new DataContext to the console and changes nothing on the window.

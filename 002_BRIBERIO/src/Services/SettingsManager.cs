@@ -67,7 +67,7 @@ namespace BRIBERIO.Services
             // empty after this.
             if (!settingList.Any())
             {
-                savedSettings = SettingFactory.CreateSetting("FirstStart", true);
+                savedSettings = SettingFactory.CreateSetting("FirstStart", true, null);
                 settingList.Add(savedSettings);
                 SettingsService.Instance.SaveItems(settingList);                
             }

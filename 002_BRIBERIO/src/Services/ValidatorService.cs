@@ -2,6 +2,7 @@ using BRIBERIO.Abstract;
 using BRIBERIO.API.Testing.Validators;
 using BRIBERIO.Ioc;
 using BRIBERIO.Model;
+using BRIBERIO.Prduction;
 using BRIBERIO.Utils;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 using System;
-using BRIBERIO.Abstractions;
-using BRIBERIO.Abstractions.APIAbstraction;
+using BRIBERIO.Abstract;
+using BRIBERIO.Abstract.API;
 using BRIBERIO.ViewModel.Abstractions;
 using BRIBERIO.ViewModel.SessionRunnerModule;
 

@@ -1,3 +1,4 @@
+using BRIBERIO.Abstractions.ViewModelValidation;
 using BRIBERIO.ViewModel.Abstractions;
 using System;
 

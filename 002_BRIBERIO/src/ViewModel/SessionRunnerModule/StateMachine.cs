@@ -1,6 +1,6 @@
 using System;
-using BRIBERIO.Abstractions;
-using BRIBERIO.IOC;
+using BRIBERIO.Abstract;
+using BRIBERIO.Ioc;
 
 namespace BRIBERIO.ViewModel.SessionRunnerModule
 {

@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Input;
+using BRIBERIO.Tools.Mvvm;
+
+namespace BRIBERIO.MVVM
+{
+    /// <summary>
+    /// A command that re-queries CanExecute when the watched view model raises PropertyChanged.
+    /// The properties come from the selector registered in IoC; with none registered, any
+    /// property counts.
+    /// </summary>
+    public class WatchedDelegateCommand<TViewModel> : ICommand where TViewModel : BindableBase
+    {
+        private readonly Action _execute;
+        private readonly Func<bool> _canExecute;
+        private readonly PropertiesWatcher<TViewModel> _watcher;
+
+        public WatchedDelegateCommand(TViewModel owner, Action execute, Func<bool> canExecute)
+        {
+            _execute = execute;
+            _canExecute = canExecute;
+            try
+            {
+                _watcher = new PropertiesWatcher<TViewModel>();
+            }
+            catch (Exception)
+            {
+                // No selector is registered for this view model type.
+                _watcher = null;
+            }
+            owner.PropertyChanged += (sender, args) =>
+            {
+                if (_watcher == null || _watcher.PropertiesToWatch.Count == 0 || _watcher.CanRaise(args.PropertyName))
+                {
+                    RaiseCanExecuteChanged();
+                }
+            };
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter)
+        {
+            return _canExecute == null || _canExecute();
+        }
+
+        public void Execute(object parameter)
+        {
+            _execute();
+        }
+
+        public void RaiseCanExecuteChanged()
+        {
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using BRIBERIO.Abstract;
+using BRIBERIO.Abstract.API;
+using BRIBERIO.Abstract.Schedule;
+using BRIBERIO.API.XLOOAPI;
+using BRIBERIO.IOC;
+using BRIBERIO.Ioc;
+using BRIBERIO.Model;
+using BRIBERIO.Model.Factories;
+using BRIBERIO.Scheduler;
+using BRIBERIO.Services;
+using BRIBERIO.Utils;
+using SignInServer;
+using Xunit;
+
+namespace BRIBERIO.Tests
+{
+    public class SchedulerTests : IDisposable
+    {
+        private SignInService _signIn;
+
+        private class RecordingService : IServiceImpl
+        {
+            public string UserId { get; set; }
+            public string[] Contexts, Browsers;
+            public string ScheduleId;
+
+            public Task<IRunnerProcess> Run(string[] contextIds, string[] browser, string scheduleId, string user, bool hidden)
+            {
+                Contexts = contextIds;
+                Browsers = browser;
+                ScheduleId = scheduleId;
+                return Task.FromResult<IRunnerProcess>(RunnerProcessFactory.Create("test run", scheduleId, user));
+            }
+
+            public void Stop(string id) { }
+        }
+
+        public SchedulerTests()
+        {
+            // The runner started by RunnerServiceImpl inherits XDG_CONFIG_HOME, so under Mono its
+            // default data folder (application data + BRIBERIO) is this test's folder.
+            var home = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            FilesSettings.DataDirectory = Path.Combine(home, "BRIBERIO") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(FilesSettings.DataDirectory);
+            IocCore.Instance.Register(new NativeIocActivator());
+        }
+
+        public void Dispose()
+        {
+            _signIn?.Dispose();
+        }
+
+        private static T WaitFor<T>(Func<T> read, Func<T, bool> done, int seconds)
+        {
+            var value = read();
+            for (var i = 0; i < seconds * 4 && !done(value); i++)
+            {
+                Thread.Sleep(250);
+                value = read();
+            }
+            return value;
+        }
+
+        [Fact]
+        public void Stored_schedule_is_discovered_and_its_job_runs_the_service_and_stores_fire_times()
+        {
+            var service = new RecordingService();
+            IocCore.Instance.RegisterInstance<IServiceImpl>(service);
+            IocCore.Instance.RegisterType<ICronCalculator, CronCalculator>();
+            var user = IocCore.Instance.Resolve<IUserData>();
+            user.UserId = "7";
+            var browsers = new[] { ModelFactory.Create<Browser>("Chrome", null) };
+            var schedule = ScheduleBuilder.Create("every second", new[] { "c1", "c2" }, browsers, "* * * * * ?", null,
+                user, DateTime.Now.AddMinutes(-1), DateTime.Now.AddHours(1), 0);
+            ScheduleService.Instance.Save(schedule);
+
+            var scheduler = new QuartzScheduler();
+            IocCore.Instance.RegisterInstance<BRIBERIO.Abstract.Schedule.IScheduler>(scheduler);
+            scheduler.Start();
+            try
+            {
+                var stored = WaitFor(() => ScheduleService.Instance.Find(schedule.Id).FirstOrDefault(),
+                    x => x != null && x.LastFire != DateTime.MinValue, 20);
+
+                Assert.Equal(new[] { "c1", "c2" }, service.Contexts);
+                Assert.Equal(new[] { "Chrome" }, service.Browsers);
+                Assert.Equal(schedule.Id, service.ScheduleId);
+                Assert.True(stored.LastFire > DateTime.Now.AddMinutes(-1));
+                Assert.True(stored.NextFire > stored.LastFire);
+            }
+            finally
+            {
+                scheduler.Shutdown();
+            }
+        }
+
+        [Fact]
+        public void CronCalculator_checks_expressions_and_gives_the_next_fire_time()
+        {
+            var calculator = new CronCalculator();
+
+            Assert.True(calculator.IsValid("0 30 12 * * ?"));
+            Assert.False(calculator.IsValid("every noon"));
+            Assert.Equal(new DateTime(2024, 1, 1, 12, 30, 0), calculator.NextFire(new DateTime(2024, 1, 1, 10, 0, 0), "0 30 12 * * ?"));
+            Assert.Equal(new DateTime(2024, 1, 2, 12, 30, 0), calculator.NextFire(new DateTime(2024, 1, 1, 13, 0, 0), "0 30 12 * * ?"));
+        }
+
+        /// <summary>
+        /// Starts the built runner through RunnerServiceImpl. Its contexts are ids that are not
+        /// stored: the runner counts each as done and reports progress, so the run is long and
+        /// needs no site.
+        /// </summary>
+        private IRunnerProcess StartRunner(RunnerServiceImpl service)
+        {
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "BRIBERIO.sln")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            RunnerServiceImpl.RunnerPath = Path.Combine(root, "007_BRIBERIORunner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
+            // Signs in to the stand-in, so ObnelioApi holds the domain, token and uuid that Run passes on.
+            var users = FilesSettings.DataDirectory + "users.json";
+            File.WriteAllText(users, "[{\"login\":\"runner\",\"password\":\"secret\",\"user_id\":\"7\"}]");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _signIn = new SignInService(port, users);
+            _signIn.Start();
+            ObnelioApi.Instance.Domain = _signIn.Url;
+            Assert.NotNull(ObnelioApi.Instance.SignIn("runner", "secret").Result.token);
+            return service.Run(Enumerable.Repeat("none", 10000).ToArray(), new[] { "*" }, "schedule", null, true).Result;
+        }
+
+        private static RunnerProcess Record(string id)
+        {
+            return RunnerProcessService.Instance.Find(id).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// A failed read also gives no record, so a record is gone only after several empty reads.
+        /// </summary>
+        private static bool Gone(string id, int seconds)
+        {
+            var empty = 0;
+            return WaitFor(() => empty = Record(id) == null ? empty + 1 : 0, x => x >= 3, seconds) >= 3;
+        }
+
+        [Fact]
+        public void Run_starts_a_runner_that_reports_progress_into_its_record()
+        {
+            var service = new RunnerServiceImpl();
+            var process = StartRunner(service);
+            try
+            {
+                var record = WaitFor(() => Record(process.Id), x => x != null && x.Active && x.Progress > 0, 60);
+
+                Assert.True(record.Active);
+                Assert.True(record.Progress > 0 && record.Progress < 100);
+            }
+            finally
+            {
+                service.Stop(process.Id);
+                Gone(process.Id, 30);
+            }
+        }
+
+        [Fact]
+        public void Stop_makes_the_runner_cancel()
+        {
+            var service = new RunnerServiceImpl();
+            var process = StartRunner(service);
+            WaitFor(() => Record(process.Id), x => x != null && x.Progress > 0, 60);
+
+            service.Stop(process.Id);
+
+            // The whole run takes minutes; a cancelled runner deletes its record at once.
+            Assert.True(Gone(process.Id, 30));
+        }
+    }
+}
