@@ -138,6 +138,8 @@ namespace BRIBERIO.Runner
                 this.Process = RunnerProcessFactory.Create("BRIBERIO.Runner process", "undefined", userViewModel.UserId);
             }
             this.Process.Active = true;
+            // A fresh etag makes the store write the record that an outside caller created.
+            (this.Process as RunnerProcess).Etag = Guid.NewGuid().ToString("N");
             RunnerProcessService.Instance.Save(this.Process as RunnerProcess);
             Context context = null;
             // Each context/browser pair counts as one measurement. With 2 contexts and 3 browsers,

@@ -1,7 +1,5 @@
 // Stand-in for Awesomium.NET 1.7 (Awesomium.Core): a plain offscreen browser built on AngleSharp, not the real engine.
 using System;
-using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
-using PropertyChangedEventHandler = System.ComponentModel.PropertyChangedEventHandler;
 using System.IO;
 using System.Linq;
 using Jint;
@@ -11,7 +9,7 @@ using Jint.Runtime;
 
 namespace Awesomium.Core
 {
-    public enum DocumentReadyState { Loaded, Ready }
+    public enum DocumentReadyState { Ready }
     public enum NetError { FAILED, ABORTED, CONNECTION_FAILED, TIMED_OUT, CERT_INVALID }
     public enum Error { None, ConnectionGone, TimedOut, Generic }
     public enum EventHandling { Default, Modal, Handled }
@@ -37,9 +35,8 @@ namespace Awesomium.Core
 
     public class LoadingFrameFailedEventArgs : FrameEventArgs
     {
-        public LoadingFrameFailedEventArgs(Uri url, NetError code, string description) : base(url) { ErrorCode = code; ErrorDescription = description; }
+        public LoadingFrameFailedEventArgs(Uri url, NetError code) : base(url) { ErrorCode = code; }
         public NetError ErrorCode { get; private set; }
-        public string ErrorDescription { get; private set; }
     }
 
     public class DocumentReadyEventArgs : UrlEventArgs
@@ -98,7 +95,6 @@ namespace Awesomium.Core
 
     public class JavascriptMethodEventArgs : EventArgs
     {
-        public string MethodName { get; internal set; }
         public JSValue[] Arguments { get; internal set; }
     }
 
@@ -164,21 +160,23 @@ namespace Awesomium.Core
         {
             JavascriptMethodHandler h;
             lock (_methods) h = _methods[method];
-            var r = h(_view, new JavascriptMethodEventArgs { MethodName = method, Arguments = args.Select(From).ToArray() });
+            var r = h(_view, new JavascriptMethodEventArgs { Arguments = args.Select(From).ToArray() });
             return r == null ? JsValue.Undefined : r.Value;
         }
     }
 
     public class ResourceRequest
     {
-        internal ResourceRequest(Uri url, string method, string extraHeaders) { Url = url; Method = method; ExtraHeaders = extraHeaders; }
+        internal ResourceRequest(Uri url, string extraHeaders) { Url = url; ExtraHeaders = extraHeaders; }
         public Uri Url { get; private set; }
-        public string Method { get; private set; }
         /// <summary>The request headers, one "Name: value" a line.</summary>
         public string ExtraHeaders { get; private set; }
     }
 
-    /// <summary>A response served from a local file instead of the network; disposed when the request is done.</summary>
+    /// <summary>
+    /// A response served from a local file instead of the network (when the file does not exist, the request
+    /// goes to the network); disposed when the request is done.
+    /// </summary>
     public class ResourceResponse : System.ComponentModel.INotifyPropertyChanged, IDisposable
     {
         private ResourceResponse(string filePath) { FilePath = filePath; }
@@ -186,13 +184,13 @@ namespace Awesomium.Core
         internal string FilePath { get; private set; }
         internal bool Exists { get { return File.Exists(FilePath); } }
         public bool IsDisposed { get; private set; }
-        public event PropertyChangedEventHandler PropertyChanged;
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         public void Dispose()
         {
             if (IsDisposed) return;
             IsDisposed = true;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsDisposed"));
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs("IsDisposed"));
         }
     }
 

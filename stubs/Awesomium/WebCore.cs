@@ -80,7 +80,7 @@ namespace Awesomium.Core
         {
             var url = new Uri(request.Address.Href);
             var method = request.Method.ToString().ToUpperInvariant();
-            var file = WebCore.ResourceInterceptor?.OnRequest(new ResourceRequest(url, method,
+            var file = WebCore.ResourceInterceptor?.OnRequest(new ResourceRequest(url,
                 string.Join("\r\n", request.Headers.Select(h => h.Key + ": " + h.Value))));
             try
             {

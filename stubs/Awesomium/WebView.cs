@@ -81,13 +81,17 @@ namespace Awesomium.Core
         internal WebView(WebSession session)
         {
             WebSession = session;
-            var defaults = Configuration.Default.WithJs().WithDefaultLoader(new LoaderOptions { IsResourceLoadingEnabled = true });
+            var defaults = Configuration.Default.WithJs().WithNavigator().WithDefaultLoader(new LoaderOptions { IsResourceLoadingEnabled = true });
             // Any AngleSharp.Io object among the services makes AngleSharp.Js expose that library's DOM (XMLHttpRequest).
             var services = new object[] { new Requester(this), new Jar(session), new Navigator(this), new Scripts(this), new AngleSharp.Io.Cookie.MemoryFileHandler() };
             _context = BrowsingContext.New(new Configuration(services.Concat(defaults.Services)));
             _js = _context.GetService<JsScriptingService>();
-            _context.AddEventListener("error", (s, e) => Uncaught((e as TrackEvent)?.Error));
-            _context.OpenNewAsync("about:blank", CancellationToken.None).Wait();
+            _context.AddEventListener("error", (s, e) =>
+            {
+                var error = (e as TrackEvent)?.Error as JavaScriptException;
+                if (error != null) Uncaught(error);
+            });
+            Task.Run(() => _context.OpenNewAsync("about:blank", CancellationToken.None)).Wait();
         }
 
         public event CertificateErrorEventHandler CertificateError;
@@ -111,7 +115,7 @@ namespace Awesomium.Core
             set { Navigate(new DocumentRequest(new Url(value.AbsoluteUri))); }
         }
 
-        /// <summary>Also carries out a navigation that a page timer started since the last call.</summary>
+        /// <summary>Also does the work page timers and requests left since the last call (see Pump).</summary>
         public bool IsNavigating
         {
             get { Pump(); return _loading || _pending != null; }
@@ -151,7 +155,7 @@ namespace Awesomium.Core
                     var engine = Prepare(_context.Active);
                     lock (engine) result = JSValue.From(engine.Evaluate(script));
                 }
-                catch (JavaScriptException e)
+                catch (JintException e)
                 {
                     Uncaught(e);
                     result = new JSValue(JsValue.Undefined);
@@ -227,7 +231,7 @@ namespace Awesomium.Core
                 : NetError.FAILED;
             _error = code == NetError.TIMED_OUT ? Error.TimedOut : code == NetError.CONNECTION_FAILED ? Error.ConnectionGone : Error.Generic;
             if (code == NetError.CERT_INVALID) CertificateError?.Invoke(this, new CertificateErrorEventArgs(url, failure.Message));
-            LoadingFrameFailed?.Invoke(this, new LoadingFrameFailedEventArgs(url, code, failure.Message));
+            LoadingFrameFailed?.Invoke(this, new LoadingFrameFailedEventArgs(url, code));
             var text = System.Net.WebUtility.HtmlEncode(url.AbsoluteUri + " could not be loaded: " + failure.Message);
             Task.Run(() => _context.OpenAsync(r => r.Content("<html><head><title>" + url.Host + "</title></head><body>" + text + "</body></html>").Address(url.AbsoluteUri))).Wait();
         }
@@ -248,14 +252,24 @@ namespace Awesomium.Core
             }
         }
 
-        /// <summary>Carries out a navigation that page script asked for, once no other work of this view is under way.</summary>
+        /// <summary>
+        /// Once no other work of this view is under way: raises the console messages gathered since and carries out
+        /// a navigation that page script asked for.
+        /// </summary>
         private void Pump()
         {
-            lock (_sync)
+            if (!Monitor.TryEnter(_sync)) return;
+            try
             {
-                if (_depth > 0 || _pending == null) return;
+                if (_depth > 0) return;
+                Flush();
+                if (_pending == null) return;
                 _loading = true;
                 Navigate(Interlocked.Exchange(ref _pending, null));
+            }
+            finally
+            {
+                Monitor.Exit(_sync);
             }
         }
 
@@ -288,7 +302,7 @@ namespace Awesomium.Core
             var js = e as JavaScriptException;
             var error = js?.Error as ObjectInstance;
             var name = error == null ? null : TypeConverter.ToString(error.Get("name")) + ": ";
-            Log("Uncaught " + name + e?.Message, js?.Location.SourceFile, js == null ? 0 : js.Location.Start.Line, _context.Active);
+            Log("Uncaught " + name + e.Message, js?.Location.SourceFile, js == null ? 0 : js.Location.Start.Line, _context.Active);
         }
 
         private void Log(string message, string source, int line, IDocument document = null)

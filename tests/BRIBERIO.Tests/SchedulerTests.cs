@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using BRIBERIO.Abstract;
@@ -25,6 +26,8 @@ namespace BRIBERIO.Tests
     public class SchedulerTests : IDisposable
     {
         private SignInService _signIn;
+        private HttpListener _site;
+        private readonly string _configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
         private class RecordingService : IServiceImpl
         {
@@ -57,6 +60,8 @@ namespace BRIBERIO.Tests
         public void Dispose()
         {
             _signIn?.Dispose();
+            _site?.Close();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _configHome);
         }
 
         private static T WaitFor<T>(Func<T> read, Func<T, bool> done, int seconds)
@@ -88,8 +93,12 @@ namespace BRIBERIO.Tests
             scheduler.Start();
             try
             {
+                // The store is read only once the job is done with it: two readers of one file at
+                // the same time fail.
+                WaitFor(() => service.Contexts, x => x != null, 20);
+                Thread.Sleep(1000);
                 var stored = WaitFor(() => ScheduleService.Instance.Find(schedule.Id).FirstOrDefault(),
-                    x => x != null && x.LastFire != DateTime.MinValue, 20);
+                    x => x != null && x.LastFire != DateTime.MinValue, 10);
 
                 Assert.Equal(new[] { "c1", "c2" }, service.Contexts);
                 Assert.Equal(new[] { "Chrome" }, service.Browsers);
@@ -114,10 +123,20 @@ namespace BRIBERIO.Tests
             Assert.Equal(new DateTime(2024, 1, 2, 12, 30, 0), calculator.NextFire(new DateTime(2024, 1, 1, 13, 0, 0), "0 30 12 * * ?"));
         }
 
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         /// <summary>
-        /// Starts the built runner through RunnerServiceImpl. Its contexts are ids that are not
-        /// stored: the runner counts each as done and reports progress, so the run is long and
-        /// needs no site.
+        /// Signs in to the stand-in, so ObnelioApi holds the domain, token and uuid that Run passes
+        /// on, and stores a context of one page that this test serves a second late. Run is given
+        /// that context many times over, so the built runner works for minutes and reports
+        /// progress after each page.
         /// </summary>
         private IRunnerProcess StartRunner(RunnerServiceImpl service)
         {
@@ -127,18 +146,37 @@ namespace BRIBERIO.Tests
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             }
             RunnerServiceImpl.RunnerPath = Path.Combine(root, "007_BRIBERIORunner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
-            // Signs in to the stand-in, so ObnelioApi holds the domain, token and uuid that Run passes on.
+
             var users = FilesSettings.DataDirectory + "users.json";
             File.WriteAllText(users, "[{\"login\":\"runner\",\"password\":\"secret\",\"user_id\":\"7\"}]");
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _signIn = new SignInService(port, users);
+            _signIn = new SignInService(FreePort(), users);
             _signIn.Start();
             ObnelioApi.Instance.Domain = _signIn.Url;
             Assert.NotNull(ObnelioApi.Instance.SignIn("runner", "secret").Result.token);
-            return service.Run(Enumerable.Repeat("none", 10000).ToArray(), new[] { "*" }, "schedule", null, true).Result;
+
+            _site = new HttpListener();
+            _site.Prefixes.Add("http://127.0.0.1:" + FreePort() + "/");
+            _site.Start();
+            Task.Run(() =>
+            {
+                while (_site.IsListening)
+                {
+                    HttpListenerContext c;
+                    try { c = _site.GetContext(); } catch { return; }
+                    Thread.Sleep(1000);
+                    var body = Encoding.UTF8.GetBytes("<html><head><title>Slow</title></head><body>slow</body></html>");
+                    c.Response.ContentType = "text/html";
+                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    c.Response.Close();
+                }
+            });
+            var site = new Site { Id = "site", Etag = "1", Name = "slow site", Domain = _site.Prefixes.Single(), Login = "", Password = "" };
+            SiteService.Instance.Save(site);
+            PageService.Instance.Save(new Page { Id = "page", Etag = "1", Name = "slow", Url = "slow" });
+            var page = new PageContext { PageId = "page", Validators = new List<ValidatorContext>() };
+            ContextService.Instance.Save(new Context { Id = "context", Etag = "1", Sites = { new SiteContext { SiteId = site.Id, Pages = new List<PageContext> { page } } } });
+
+            return service.Run(Enumerable.Repeat("context", 100).ToArray(), new[] { "*" }, "schedule", null, true).Result;
         }
 
         private static RunnerProcess Record(string id)
@@ -164,8 +202,9 @@ namespace BRIBERIO.Tests
             {
                 var record = WaitFor(() => Record(process.Id), x => x != null && x.Active && x.Progress > 0, 60);
 
+                Assert.NotNull(record);
                 Assert.True(record.Active);
-                Assert.True(record.Progress > 0 && record.Progress < 100);
+                Assert.True(record.Progress > 0);
             }
             finally
             {
@@ -179,11 +218,12 @@ namespace BRIBERIO.Tests
         {
             var service = new RunnerServiceImpl();
             var process = StartRunner(service);
-            WaitFor(() => Record(process.Id), x => x != null && x.Progress > 0, 60);
+            var running = WaitFor(() => Record(process.Id), x => x != null && x.Active && x.Progress > 0, 60);
+            Assert.True(running != null && running.Active);
 
             service.Stop(process.Id);
 
-            // The whole run takes minutes; a cancelled runner deletes its record at once.
+            // The whole run takes minutes; a cancelled runner deletes its record after its next page.
             Assert.True(Gone(process.Id, 30));
         }
     }

@@ -192,7 +192,7 @@ namespace BRIBERIO.Tests
                 var snapshot = SessionSnapshotManager.Instance.GetSnapshot(root.Session);
                 var pages = snapshot.Childs.Single().Childs.Cast<PageSessionRunnerNodeViewModel>().ToList();
                 Assert.Equal(new[] {"good", "broken"}, pages.Select(x => x.Page.Url));
-                Assert.Equal(PageStatuses(root), pages.Select(x => x.ComponentStatus));
+                Assert.Equal(PageStatuses(root), pages.Select(x => x.ComponentStatus).ToArray());
                 Assert.IsType<ValidatorSessionRunnerNodeViewModel>(pages[1].Childs.Single());
                 Assert.NotEmpty(pages[1].Childs.Single().ComponentState.Errors);
                 Assert.Contains(SessionService.Instance.GetItems(), x => x.Id == root.Session.Id);
