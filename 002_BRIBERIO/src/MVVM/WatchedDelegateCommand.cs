@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Input;
 using BRIBERIO.Tools.Mvvm;
 
 namespace BRIBERIO.MVVM
@@ -9,16 +8,12 @@ namespace BRIBERIO.MVVM
     /// The properties come from the selector registered in IoC; with none registered, any
     /// property counts.
     /// </summary>
-    public class WatchedDelegateCommand<TViewModel> : ICommand where TViewModel : BindableBase
+    public class WatchedDelegateCommand<TViewModel> : DelegateCommand where TViewModel : BindableBase
     {
-        private readonly Action _execute;
-        private readonly Func<bool> _canExecute;
         private readonly PropertiesWatcher<TViewModel> _watcher;
 
-        public WatchedDelegateCommand(TViewModel owner, Action execute, Func<bool> canExecute)
+        public WatchedDelegateCommand(TViewModel owner, Action execute, Func<bool> canExecute) : base(execute, canExecute)
         {
-            _execute = execute;
-            _canExecute = canExecute;
             try
             {
                 _watcher = new PropertiesWatcher<TViewModel>();
@@ -35,23 +30,6 @@ namespace BRIBERIO.MVVM
                     RaiseCanExecuteChanged();
                 }
             };
-        }
-
-        public event EventHandler CanExecuteChanged;
-
-        public bool CanExecute(object parameter)
-        {
-            return _canExecute == null || _canExecute();
-        }
-
-        public void Execute(object parameter)
-        {
-            _execute();
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }
