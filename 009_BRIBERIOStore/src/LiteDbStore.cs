@@ -36,7 +36,9 @@ namespace BRIBERIO.Store
     public class LiteDbStore : IStore
     {
         private readonly string _path;
-        static Semaphore _semaphore = new Semaphore(1, 1);
+        // Every operation holds it while its database is open: two opens of one file at the same
+        // time in one process fail with a sharing violation.
+        static readonly object _lock = new object();
 
         public LiteDbStore(string path)
         {
@@ -50,6 +52,7 @@ namespace BRIBERIO.Store
         public void Sync<T>(IEnumerable<T> items) where T : ModelBase, new()
         {
             var userId = IocCore.Instance.Resolve<IUserData>().UserId;
+            lock (_lock)
             using (var liteDatabase = Lite.Db())
             {
                 var liteCollection = liteDatabase.GetCollection<T>(typeof(T).Name);
@@ -90,6 +93,7 @@ namespace BRIBERIO.Store
         /// </summary>
         public void Store<T>(IEnumerable<T> items) where T : ModelBase, new()
         {
+            lock (_lock)
             using (var liteDatabase = Lite.Db())
             {
                 var liteCollection = liteDatabase.GetCollection<T>(typeof(T).Name);
@@ -112,13 +116,12 @@ namespace BRIBERIO.Store
 
         public List<T> Load<T>() where T : ModelBase, new()
         {
+            lock (_lock)
             using (var liteDatabase = Lite.Db())
             {
                 var userId = IocCore.Instance.Resolve<IUserData>().UserId;
                 var items = new List<T>();
                 var liteCollection = liteDatabase.GetCollection<T>(typeof(T).Name);
-                // The semaphore is static, so loads are serialized across all instances.
-                _semaphore.WaitOne();
                 try
                 {
                     liteCollection.EnsureIndex(x => x.UserId, false);
@@ -146,10 +149,6 @@ namespace BRIBERIO.Store
                 {
                     throw;
                 }
-                finally
-                {
-                    _semaphore.Release();
-                }
                 return items;
             }
         }
@@ -161,6 +160,7 @@ namespace BRIBERIO.Store
 
         public void Delete<T>(T[] items) where T : ModelBase, new()
         {
+            lock (_lock)
             using (var liteDatabase = Lite.Db())
             {
                 var liteCollection = liteDatabase.GetCollection<T>(typeof(T).Name);

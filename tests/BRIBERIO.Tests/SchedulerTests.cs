@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -27,6 +28,9 @@ namespace BRIBERIO.Tests
     {
         private SignInService _signIn;
         private HttpListener _site;
+        private readonly object _pageHeld = new object();
+        private bool _runnerWaits;
+        private string _runnerProcessId;
         private readonly string _configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
         private class RecordingService : IServiceImpl
@@ -59,6 +63,12 @@ namespace BRIBERIO.Tests
 
         public void Dispose()
         {
+            if (_runnerProcessId != null)
+            {
+                var runner = RunnerOf(_runnerProcessId);
+                runner?.Kill();
+                runner?.WaitForExit(10000);
+            }
             _signIn?.Dispose();
             _site?.Close();
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _configHome);
@@ -66,8 +76,9 @@ namespace BRIBERIO.Tests
 
         private static T WaitFor<T>(Func<T> read, Func<T, bool> done, int seconds)
         {
+            var until = DateTime.Now.AddSeconds(seconds);
             var value = read();
-            for (var i = 0; i < seconds * 4 && !done(value); i++)
+            while (!done(value) && DateTime.Now < until)
             {
                 Thread.Sleep(250);
                 value = read();
@@ -93,10 +104,7 @@ namespace BRIBERIO.Tests
             scheduler.Start();
             try
             {
-                // The store is read only once the job is done with it: two readers of one file at
-                // the same time fail.
                 WaitFor(() => service.Contexts, x => x != null, 20);
-                Thread.Sleep(1000);
                 var stored = WaitFor(() => ScheduleService.Instance.Find(schedule.Id).FirstOrDefault(),
                     x => x != null && x.LastFire != DateTime.MinValue, 10);
 
@@ -163,7 +171,14 @@ namespace BRIBERIO.Tests
                 {
                     HttpListenerContext c;
                     try { c = _site.GetContext(); } catch { return; }
+                    lock (_pageHeld)
+                    {
+                        _runnerWaits = true;
+                        Monitor.PulseAll(_pageHeld);
+                    }
                     Thread.Sleep(1000);
+                    lock (_pageHeld)
+                        _runnerWaits = false;
                     var body = Encoding.UTF8.GetBytes("<html><head><title>Slow</title></head><body>slow</body></html>");
                     c.Response.ContentType = "text/html";
                     c.Response.OutputStream.Write(body, 0, body.Length);
@@ -176,7 +191,50 @@ namespace BRIBERIO.Tests
             var page = new PageContext { PageId = "page", Validators = new List<ValidatorContext>() };
             ContextService.Instance.Save(new Context { Id = "context", Etag = "1", Sites = { new SiteContext { SiteId = site.Id, Pages = new List<PageContext> { page } } } });
 
-            return service.Run(Enumerable.Repeat("context", 100).ToArray(), new[] { "*" }, "schedule", null, true).Result;
+            var process = service.Run(Enumerable.Repeat("context", 100).ToArray(), new[] { "*" }, "schedule", null, true).Result;
+            _runnerProcessId = process.Id;
+            return process;
+        }
+
+        /// <summary>
+        /// The runner, another process, opens the shared data file between its pages, and two
+        /// processes using one LiteDB file at the same time break each other's reads and writes.
+        /// So the work runs while the runner waits for a page; null when no page is asked for
+        /// within ten seconds.
+        /// </summary>
+        private T WhileRunnerWaits<T>(Func<T> work) where T : class
+        {
+            var until = DateTime.Now.AddSeconds(10);
+            lock (_pageHeld)
+            {
+                while (!_runnerWaits)
+                {
+                    var left = until - DateTime.Now;
+                    if (left <= TimeSpan.Zero || !Monitor.Wait(_pageHeld, left))
+                        return null;
+                }
+                return work();
+            }
+        }
+
+        /// <summary>
+        /// The live runner started for the record: its command line names the record (Linux /proc).
+        /// </summary>
+        private static Process RunnerOf(string id)
+        {
+            foreach (var directory in Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    if (File.ReadAllText(Path.Combine(directory, "cmdline")).Contains("process=" + id))
+                        return Process.GetProcessById(int.Parse(Path.GetFileName(directory)));
+                }
+                catch (Exception)
+                {
+                    // Not a process, or it has just ended.
+                }
+            }
+            return null;
         }
 
         private static RunnerProcess Record(string id)
@@ -184,33 +242,17 @@ namespace BRIBERIO.Tests
             return RunnerProcessService.Instance.Find(id).FirstOrDefault();
         }
 
-        /// <summary>
-        /// A failed read also gives no record, so a record is gone only after several empty reads.
-        /// </summary>
-        private static bool Gone(string id, int seconds)
-        {
-            var empty = 0;
-            return WaitFor(() => empty = Record(id) == null ? empty + 1 : 0, x => x >= 3, seconds) >= 3;
-        }
-
         [Fact]
         public void Run_starts_a_runner_that_reports_progress_into_its_record()
         {
             var service = new RunnerServiceImpl();
             var process = StartRunner(service);
-            try
-            {
-                var record = WaitFor(() => Record(process.Id), x => x != null && x.Active && x.Progress > 0, 60);
 
-                Assert.NotNull(record);
-                Assert.True(record.Active);
-                Assert.True(record.Progress > 0);
-            }
-            finally
-            {
-                service.Stop(process.Id);
-                Gone(process.Id, 30);
-            }
+            var record = WaitFor(() => WhileRunnerWaits(() => Record(process.Id)), x => x != null && x.Active && x.Progress > 0, 60);
+
+            Assert.NotNull(record);
+            Assert.True(record.Active);
+            Assert.True(record.Progress > 0);
         }
 
         [Fact]
@@ -218,13 +260,16 @@ namespace BRIBERIO.Tests
         {
             var service = new RunnerServiceImpl();
             var process = StartRunner(service);
-            var running = WaitFor(() => Record(process.Id), x => x != null && x.Active && x.Progress > 0, 60);
+            var running = WaitFor(() => WhileRunnerWaits(() => Record(process.Id)), x => x != null && x.Active && x.Progress > 0, 60);
             Assert.True(running != null && running.Active);
+            Assert.NotNull(RunnerOf(process.Id));
 
-            service.Stop(process.Id);
+            Assert.NotNull(WhileRunnerWaits(() => { service.Stop(process.Id); return process; }));
 
-            // The whole run takes minutes; a cancelled runner deletes its record after its next page.
-            Assert.True(Gone(process.Id, 30));
+            // The whole run takes minutes; a cancelled runner deletes its record after its next page
+            // and ends.
+            Assert.Null(WaitFor(() => RunnerOf(process.Id), x => x == null, 30));
+            Assert.Null(Record(process.Id));
         }
     }
 }

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using BRIBERIO.Abstractions.UIAbstractions;
 using BRIBERIO.API.Browser;
 using BRIBERIO.Common;
-using BRIBERIO.IOC;
-using BRIBERIO.Ioc;
 using BRIBERIO.Model;
-using BRIBERIO.Runner;
 using BRIBERIO.Services;
 using BRIBERIO.Utils;
 using BRIBERIO.ViewModel.SessionRunnerModule;
@@ -26,16 +21,6 @@ namespace BRIBERIO.Tests
     /// </summary>
     public class SessionRunTests
     {
-        private class InlineUi : IUiAdapter
-        {
-            private static readonly object Lock = new object();
-
-            public void Invoke(Action action)
-            {
-                lock (Lock) action();
-            }
-        }
-
         private class NoView : IBrowserView
         {
             public void SetBrowserInstance(object browserInstance) { }
@@ -46,36 +31,11 @@ namespace BRIBERIO.Tests
         /// Serves the test site: /good, /broken (its image is missing), /missing (404), a DMS
         /// login form at /dms/login and /secret, which answers 403 until the login cookie is set.
         /// </summary>
-        private class TestSite : IDisposable
+        private static class TestSite
         {
-            private readonly HttpListener _listener = new HttpListener();
-            public readonly List<string> Requests = new List<string>();
-            public readonly string Domain;
-
-            public TestSite()
-            {
-                var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                var port = ((IPEndPoint) probe.LocalEndpoint).Port;
-                probe.Stop();
-                Domain = $"http://127.0.0.1:{port}/";
-                _listener.Prefixes.Add(Domain);
-                _listener.Start();
-                Task.Run(() =>
-                {
-                    while (_listener.IsListening)
-                    {
-                        HttpListenerContext c;
-                        try { c = _listener.GetContext(); } catch { return; }
-                        answer(c);
-                    }
-                });
-            }
-
-            private void answer(HttpListenerContext c)
+            public static Tuple<int, string> Answer(HttpListenerContext c)
             {
                 var path = c.Request.Url.AbsolutePath;
-                lock (Requests) Requests.Add(c.Request.HttpMethod + " " + path);
                 var status = 200;
                 string body = null;
                 if (path == "/good")
@@ -91,9 +51,7 @@ namespace BRIBERIO.Tests
                     if (form.Contains("login=admin") && form.Contains("password=secret"))
                     {
                         c.Response.AppendHeader("Set-Cookie", "auth=1; path=/");
-                        c.Response.Redirect(Domain + "dms");
-                        c.Response.Close();
-                        return;
+                        return Tuple.Create(302, "/dms");
                     }
                     body = "<html><body>Wrong login or password</body></html>";
                 }
@@ -109,40 +67,20 @@ namespace BRIBERIO.Tests
                 }
                 else
                     status = 404;
-
-                c.Response.StatusCode = status;
-                var bytes = Encoding.UTF8.GetBytes(body ?? "<html><body>Not found</body></html>");
-                c.Response.ContentType = "text/html";
-                c.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                c.Response.Close();
-            }
-
-            public void Dispose()
-            {
-                _listener.Close();
+                return Tuple.Create(status, body ?? "<html><body>Not found</body></html>");
             }
         }
 
         /// <summary>
         /// A fresh data folder, the registrations the runner makes and UI calls run in place.
         /// </summary>
-        private static void Start()
-        {
-            FilesSettings.DataDirectory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(FilesSettings.DataDirectory);
-            SessionSnapshotManager.Instance.Config.Path = FilesSettings.SnapshotsDirectory;
-            IocCore.Instance.Register(new NativeIocActivator());
-            IocCore.Instance.Register(new BriberioServiceIocActivator());
-            IocCore.Instance.RegisterInstance<IUiAdapter>(new InlineUi());
-        }
-
         /// <summary>
         /// Stores a site with the given pages, each checked by the requests status validator, and
         /// returns a context over them.
         /// </summary>
-        private static Context StoreContext(TestSite site, string login, string password, params string[] urls)
+        private static Context StoreContext(PageServer site, string login, string password, params string[] urls)
         {
-            var stored = new Site {Id = Guid.NewGuid().ToString("N"), Etag = "1", Name = "Test site", Domain = site.Domain, Login = login, Password = password};
+            var stored = new Site {Id = Guid.NewGuid().ToString("N"), Etag = "1", Name = "Test site", Domain = site.Root + "/", Login = login, Password = password};
             SiteService.Instance.Save(stored);
             var siteContext = new SiteContext {SiteId = stored.Id, Pages = new List<PageContext>()};
             foreach (var url in urls)
@@ -178,8 +116,8 @@ namespace BRIBERIO.Tests
         [Fact]
         public void Run_sets_each_node_from_its_page_saves_the_snapshot_and_reaches_100()
         {
-            Start();
-            using (var site = new TestSite())
+            TestSupport.StartAsRunner();
+            using (var site = new PageServer(TestSite.Answer))
             {
                 var progress = new List<double>();
                 var root = Run(StoreContext(site, "", "", "good", "broken"), progress);
@@ -202,8 +140,8 @@ namespace BRIBERIO.Tests
         [Fact]
         public void A_missing_page_fails_its_node_and_the_other_page_still_runs()
         {
-            Start();
-            using (var site = new TestSite())
+            TestSupport.StartAsRunner();
+            using (var site = new PageServer(TestSite.Answer))
             {
                 var root = Run(StoreContext(site, "", "", "missing", "good"), new List<double>());
 
@@ -215,8 +153,8 @@ namespace BRIBERIO.Tests
         [Fact]
         public void A_site_with_a_login_signs_in_through_its_bridge_before_its_pages_are_checked()
         {
-            Start();
-            using (var site = new TestSite())
+            TestSupport.StartAsRunner();
+            using (var site = new PageServer(TestSite.Answer))
             {
                 var root = Run(StoreContext(site, "admin", "secret", "secret"), new List<double>());
 

@@ -1,23 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using BRIBERIO.Abstract;
 using BRIBERIO.Abstract.API;
-using BRIBERIO.Abstractions.UIAbstractions;
 using BRIBERIO.API.Testing;
 using BRIBERIO.API.Testing.Validators;
 using BRIBERIO.Common;
-using BRIBERIO.IOC;
 using BRIBERIO.Ioc;
 using BRIBERIO.Model;
-using BRIBERIO.Runner;
-using BRIBERIO.Tools.Api.BrowserTypes;
-using BRIBERIO.Utils;
 using Xunit;
 
 namespace BRIBERIO.Tests
@@ -50,66 +40,19 @@ namespace BRIBERIO.Tests
 
         private static Tuple<int, string> Page(int status, string body) => Tuple.Create(status, body);
 
-        private readonly HttpListener _server = new HttpListener();
+        private readonly PageServer _server;
         private readonly string _root;
-
-        private class InlineUiAdapter : IUiAdapter
-        {
-            private readonly object _gate = new object();
-
-            public void Invoke(Action action)
-            {
-                lock (_gate)
-                    action();
-            }
-        }
 
         public ValidatorsTests()
         {
-            FilesSettings.DataDirectory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(FilesSettings.DataDirectory);
-            IocCore.Instance.Register(new NativeIocActivator());
-            IocCore.Instance.Register(new BriberioServiceIocActivator());
-            // The runner's adapter needs its dispatcher; here the actions run on the caller's thread.
-            IocCore.Instance.RegisterInstance<IUiAdapter>(new InlineUiAdapter());
-
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _root = "http://127.0.0.1:" + port;
-            _server.Prefixes.Add(_root + "/");
-            _server.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
-        }
-
-        private void Serve()
-        {
-            while (_server.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = _server.GetContext(); }
-                catch (Exception) { return; }
-                Tuple<int, string> page;
-                if (!Pages.TryGetValue(context.Request.Url.AbsolutePath, out page))
-                    page = Page(404, "");
-                context.Response.StatusCode = page.Item1;
-                if (page.Item1 == 302)
-                {
-                    context.Response.RedirectLocation = _root + page.Item2;
-                    page = Page(302, "");
-                }
-                var body = Encoding.UTF8.GetBytes(page.Item2);
-                context.Response.ContentType = "text/html; charset=utf-8";
-                context.Response.ContentLength64 = body.Length;
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }
+            TestSupport.StartAsRunner();
+            _server = new PageServer(Pages);
+            _root = _server.Root;
         }
 
         public void Dispose()
         {
-            _server.Stop();
+            _server.Dispose();
         }
 
         /// <summary>
@@ -117,8 +60,7 @@ namespace BRIBERIO.Tests
         /// </summary>
         private IComponentState Run(string path, Type behavior, string query = null, string expected = null)
         {
-            var factory = IocCore.Instance.Resolve<IChromium>(new SvtrunnerBrowserView());
-            using (var adapter = factory.Create(false))
+            using (var adapter = TestSupport.NewRunnerAdapter())
             {
                 var page = adapter.GetWebPage(new Uri(_root + path)).Result;
                 var validator = new Validator { Name = path, Behavior = behavior, Query = query, ExpectedResult = expected };

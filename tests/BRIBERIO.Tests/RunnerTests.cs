@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using BRIBERIO.Common;
+using BRIBERIO.Model;
+using BRIBERIO.Runner;
+using BRIBERIO.Services;
+using BRIBERIO.Utils;
+using BRIBERIO.Utils.Nlog;
+using BRIBERIO.ViewModel.SessionRunnerModule;
+using SignInServer;
+using Xunit;
+
+namespace BRIBERIO.Tests
+{
+    public class RunnerTests
+    {
+        // The executor's command tables are static, so the process holds one executor.
+        private static readonly CommandsExecutor Executor = new CommandsExecutor();
+
+        [Fact]
+        public void Show_lists_stored_items_pages_them_and_rejects_unknown_words()
+        {
+            TestSupport.StartAsRunner();
+            foreach (var name in new[] { "first", "second", "third" })
+                ContextService.Instance.Save(new Context { Id = name, Name = name });
+            var lines = new List<string>();
+            var info = LogsManager.InfoLogCallback;
+            LogsManager.InfoLogCallback = lines.Add;
+            try
+            {
+                Executor.Parse("show contexts");
+                Executor.Parse("show contexts 1 1");
+                Executor.Parse("show nothing");
+                Executor.Parse("show");
+            }
+            finally
+            {
+                LogsManager.InfoLogCallback = info;
+            }
+
+            Assert.Contains("- first : first", lines[0]);
+            Assert.Contains("- third : third", lines[0]);
+            Assert.Contains("(first 1)", lines[1]);
+            Assert.Contains("- second : second", lines[1]);
+            Assert.DoesNotContain("first : first", lines[1]);
+            Assert.EndsWith("module is not found", lines[2]);
+            Assert.EndsWith("Incorrect command", lines[3]);
+        }
+
+        [Fact]
+        public void The_runner_signs_in_and_runs_a_context_from_its_arguments()
+        {
+            // Under Mono the runner's data folder is $XDG_CONFIG_HOME/BRIBERIO: this test's data.
+            var configHome = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            TestSupport.StartAsRunner(Path.Combine(configHome, "BRIBERIO") + Path.DirectorySeparatorChar);
+            var users = FilesSettings.DataDirectory + "users.json";
+            File.WriteAllText(users, "[{\"login\":\"runner\",\"password\":\"secret\",\"user_id\":\"7\"}]");
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var signIn = new SignInService(((IPEndPoint)probe.LocalEndpoint).Port, users);
+            probe.Stop();
+            signIn.Start();
+            using (signIn)
+            using (var site = new PageServer(new Dictionary<string, Tuple<int, string>> { { "/home", Tuple.Create(200, "<html><head><title>Home</title></head><body><h1>Welcome</h1></body></html>") } }))
+            {
+                SiteService.Instance.Save(new Site { Id = "site", Name = "site", Domain = site.Root + "/" });
+                PageService.Instance.Save(new Page { Id = "home", Name = "home", Url = "home" });
+                ValidatorService.Instance.Save(new Validator { Id = "heading", Name = "heading", Method = "xpath equals", Query = "//h1", ExpectedResult = "Welcome" });
+                ContextService.Instance.Save(new Context { Id = "context", Sites = { new SiteContext { SiteId = "site", Pages = new List<PageContext> {
+                    new PageContext { PageId = "home", Validators = new List<ValidatorContext> { new ValidatorContext { ValidatorId = "heading" } } } } } } });
+
+                var root = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(root, "BRIBERIO.sln")))
+                    root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+                var exe = Path.Combine(root, "007_BRIBERIORunner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
+                var start = new ProcessStartInfo("mono", $"\"{exe}\" domain={signIn.Url} login=runner password=secret contexts=context")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardInput = true
+                };
+                start.EnvironmentVariables["XDG_CONFIG_HOME"] = configHome;
+                var runner = Process.Start(start);
+                var output = runner.StandardOutput.ReadToEnd();
+                Assert.True(runner.WaitForExit(120000));
+
+                Assert.Equal(0, runner.ExitCode);
+                Assert.Contains("You are signed in.", output);
+                Assert.Contains("progress: 100", output);
+                Assert.Contains("BRIBERIO.Runner is finished successfully", output);
+                Assert.Contains("GET /home", site.Requests);
+                var session = SessionService.Instance.GetItems().Single();
+                var validator = SessionSnapshotManager.Instance.GetSnapshot(session).Childs.Single().Childs.Single().Childs.Single();
+                Assert.IsType<ValidatorSessionRunnerNodeViewModel>(validator);
+                Assert.Equal(ComponentStatusValue.Successed, validator.ComponentStatus);
+            }
+        }
+    }
+}
