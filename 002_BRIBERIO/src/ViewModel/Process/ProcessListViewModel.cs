@@ -1,6 +1,4 @@
-using System.Windows.Input;
 using BRIBERIO.Model;
-using BRIBERIO.MVVM;
 using BRIBERIO.Services;
 using BRIBERIO.ViewModel.Abstractions;
 
@@ -11,17 +9,13 @@ namespace BRIBERIO.ViewModel.Process
     }
 
     /// <summary>
-    /// Runner processes with their progress. Runners write their progress from other processes,
-    /// which raises no invalidation here, so Refresh reloads the list. Deleting a process makes its
-    /// runner stop at its next progress report, when it no longer finds its record.
+    /// Runner processes with their progress. Deleting a process makes its runner stop at its next
+    /// progress report, when it no longer finds its record.
     /// </summary>
     public class ProcessListViewModel : AbstractListViewModel<ProcessListItemViewModel, RunnerProcess>
     {
         public ProcessListViewModel(RunnerProcessService service) : base(service)
         {
-            Refresh = new DelegateCommand(RefreshList);
         }
-
-        public ICommand Refresh { get; set; }
     }
 }

@@ -67,7 +67,7 @@ namespace BRIBERIO.ViewModel.ValidatorModule
         protected override void SaveCommandExecute()
         {
             // The behaviour itself is set from the method when a session joins its validators
-            // (Joiner); the store can't hold a System.Type.
+            // (Joiner).
             if (!Methods.Any(x => x.Name == Method))
             {
                 IocCore.Instance.Resolve<IUserNotificationAdapter>().Show(Resource.ValidatorEditViewModel_SaveCommandExecute_This_validator_type_is_not_defined);
