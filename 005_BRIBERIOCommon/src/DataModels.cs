@@ -34,14 +34,29 @@ namespace BRIBERIO.Common
         /// </summary>
         Failed,
 
+        /// <summary>
+        /// The ready
+        /// </summary>
         Ready,
 
+        /// <summary>
+        /// The successed
+        /// </summary>
         Successed,
 
+        /// <summary>
+        /// The warning
+        /// </summary>
         Warning,
 
+        /// <summary>
+        /// The error
+        /// </summary>
         Error,
 
+        /// <summary>
+        /// The ignored
+        /// </summary>
         Ignored
     }
 

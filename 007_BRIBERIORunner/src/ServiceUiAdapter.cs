@@ -15,17 +15,3 @@ namespace BRIBERIO.Runner
         #endregion
     }
 }
-
-namespace BRIBERIO.Runner
-{
-    /// <summary>
-    /// The runner has no windows: a notification is a console line.
-    /// </summary>
-    public class ConsoleNotificationAdapter : IUserNotificationAdapter
-    {
-        public void Show(string message)
-        {
-            System.Console.WriteLine(message);
-        }
-    }
-}

@@ -19,5 +19,9 @@ namespace MahApps.Metro.Controls
     /// </summary>
     public class Flyout : HeaderedContentControl
     {
+        /// <summary>
+        /// Whether the panel is shown.
+        /// </summary>
+        public bool IsOpen { get; set; }
     }
 }

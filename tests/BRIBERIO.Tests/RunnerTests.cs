@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using BRIBERIO.Common;
 using BRIBERIO.Model;
 using BRIBERIO.Runner;
@@ -60,10 +58,7 @@ namespace BRIBERIO.Tests
             TestSupport.StartAsRunner(Path.Combine(configHome, "BRIBERIO") + Path.DirectorySeparatorChar);
             var users = FilesSettings.DataDirectory + "users.json";
             File.WriteAllText(users, "[{\"login\":\"runner\",\"password\":\"secret\",\"user_id\":\"7\"}]");
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var signIn = new SignInService(((IPEndPoint)probe.LocalEndpoint).Port, users);
-            probe.Stop();
+            var signIn = new SignInService(TestSupport.FreePort(), users);
             signIn.Start();
             using (signIn)
             using (var site = new PageServer(new Dictionary<string, Tuple<int, string>> { { "/home", Tuple.Create(200, "<html><head><title>Home</title></head><body><h1>Welcome</h1></body></html>") } }))

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -131,15 +130,6 @@ namespace BRIBERIO.Tests
             Assert.Equal(new DateTime(2024, 1, 2, 12, 30, 0), calculator.NextFire(new DateTime(2024, 1, 1, 13, 0, 0), "0 30 12 * * ?"));
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         /// <summary>
         /// Signs in to the stand-in, so ObnelioApi holds the domain, token and uuid that Run passes
         /// on, and stores a context of one page that this test serves a second late. Run is given
@@ -157,13 +147,13 @@ namespace BRIBERIO.Tests
 
             var users = FilesSettings.DataDirectory + "users.json";
             File.WriteAllText(users, "[{\"login\":\"runner\",\"password\":\"secret\",\"user_id\":\"7\"}]");
-            _signIn = new SignInService(FreePort(), users);
+            _signIn = new SignInService(TestSupport.FreePort(), users);
             _signIn.Start();
             ObnelioApi.Instance.Domain = _signIn.Url;
             Assert.NotNull(ObnelioApi.Instance.SignIn("runner", "secret").Result.token);
 
             _site = new HttpListener();
-            _site.Prefixes.Add("http://127.0.0.1:" + FreePort() + "/");
+            _site.Prefixes.Add("http://127.0.0.1:" + TestSupport.FreePort() + "/");
             _site.Start();
             Task.Run(() =>
             {
@@ -243,25 +233,12 @@ namespace BRIBERIO.Tests
         }
 
         [Fact]
-        public void Run_starts_a_runner_that_reports_progress_into_its_record()
-        {
-            var service = new RunnerServiceImpl();
-            var process = StartRunner(service);
-
-            var record = WaitFor(() => WhileRunnerWaits(() => Record(process.Id)), x => x != null && x.Active && x.Progress > 0, 60);
-
-            Assert.NotNull(record);
-            Assert.True(record.Active);
-            Assert.True(record.Progress > 0);
-        }
-
-        [Fact]
         public void Stop_makes_the_runner_cancel()
         {
             var service = new RunnerServiceImpl();
             var process = StartRunner(service);
             var running = WaitFor(() => WhileRunnerWaits(() => Record(process.Id)), x => x != null && x.Active && x.Progress > 0, 60);
-            Assert.True(running != null && running.Active);
+            Assert.True(running != null && running.Active && running.Progress > 0);
             Assert.NotNull(RunnerOf(process.Id));
 
             Assert.NotNull(WhileRunnerWaits(() => { service.Stop(process.Id); return process; }));

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using BRIBERIO.API.XLOOAPI;
 using BRIBERIO.IOC;
@@ -32,7 +30,7 @@ namespace BRIBERIO.Tests
 
             var users = FilesSettings.DataDirectory + "users.json";
             File.WriteAllText(users, "[{\"login\":\"alice\",\"password\":\"right\",\"user_id\":\"42\"}]");
-            var port = FreePort();
+            var port = TestSupport.FreePort();
             _service = new SignInService(port, users);
             _service.Start();
             _domain = "http://127.0.0.1:" + port;
@@ -41,15 +39,6 @@ namespace BRIBERIO.Tests
         public void Dispose()
         {
             _service.Dispose();
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private SigninInViewModel SignIn(string login, string password, Action setupAction = null)
@@ -88,7 +77,7 @@ namespace BRIBERIO.Tests
         {
             var signIn = SignIn("", "right");
             // Nothing listens there, so a call to the service would throw.
-            signIn.Domain = "http://127.0.0.1:" + FreePort();
+            signIn.Domain = "http://127.0.0.1:" + TestSupport.FreePort();
 
             var response = await signIn.SigningIn();
 

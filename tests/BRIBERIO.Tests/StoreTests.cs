@@ -95,13 +95,13 @@ namespace BRIBERIO.Tests
             destination[0].Name = "Name";
             destination[1].Name = "Name(1)";
             var incoming = new List<Site> { Site("1"), Site("3"), Site("4") };
-            incoming[1].Name = " name ";
+            incoming[1].Name = "Name";
             incoming[2].Name = "Other";
 
             var added = destination.Merge(incoming);
 
             Assert.Equal(2, added);
-            Assert.Equal(new[] { "Name", "Name(1)", " name ", "Other" }, destination.Select(x => x.Name));
+            Assert.Equal(new[] { "Name", "Name(1)", "Name(2)", "Other" }, destination.Select(x => x.Name));
         }
     }
 }

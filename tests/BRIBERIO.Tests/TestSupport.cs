@@ -54,6 +54,18 @@ namespace BRIBERIO.Tests
         {
             return IocCore.Instance.Resolve<IChromium>(new SvtrunnerBrowserView()).Create(false);
         }
+
+        /// <summary>
+        /// A 127.0.0.1 port that nothing listens on now.
+        /// </summary>
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
     }
 
     /// <summary>
@@ -77,11 +89,7 @@ namespace BRIBERIO.Tests
         public PageServer(Func<HttpListenerContext, Tuple<int, string>> page)
         {
             _page = page;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Root = "http://127.0.0.1:" + port;
+            Root = "http://127.0.0.1:" + TestSupport.FreePort();
             _listener.Prefixes.Add(Root + "/");
             _listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();

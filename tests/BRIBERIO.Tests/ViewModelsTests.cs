@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -190,8 +189,8 @@ namespace BRIBERIO.Tests
         [Fact]
         public async Task Sitemap_import_adds_the_sites_pages_and_a_site_without_sitemap_gives_the_not_found_message()
         {
-            var withSitemap = FreePort();
-            var without = FreePort();
+            var withSitemap = TestSupport.FreePort();
+            var without = TestSupport.FreePort();
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + withSitemap + "/");
             listener.Prefixes.Add("http://127.0.0.1:" + without + "/");
@@ -234,15 +233,6 @@ namespace BRIBERIO.Tests
             {
                 listener.Close();
             }
-        }
-
-        private static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
         }
 
         [Fact]
