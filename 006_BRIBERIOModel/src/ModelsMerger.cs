@@ -26,15 +26,14 @@ namespace BRIBERIO.Model
 
                 if (!destinationDictionary.ContainsKey(mi.Id))
                 {
-                    // This duplicate-name test trims and ignores case, but the loop below compares
-                    // exactly.
+                    // Names are compared trimmed and ignoring case, here and in the loop below.
                     if (destinationDictionary.Values.Any(x => string.Equals(mi.Name.Trim(), x.Name.Trim(), StringComparison.OrdinalIgnoreCase)))
                     {
                         var tryNumber = 0;
                         var newName = mi.Name;
 
                         // Example: with "A" and "A(1)" taken, the name becomes "A(2)".
-                        while (destinationDictionary.Values.Any(x => x.Name == newName))
+                        while (destinationDictionary.Values.Any(x => string.Equals(newName.Trim(), x.Name.Trim(), StringComparison.OrdinalIgnoreCase)))
                         {
                             tryNumber++;
                             newName = getNewName(tryNumber, mi.Name);
@@ -43,10 +42,10 @@ namespace BRIBERIO.Model
                         // Renaming changes the imported object itself.
                         mi.Name = newName;
                     }
-                    // Items added here are not put into the dictionary, so two new items can end
-                    // up with the same name.
+                    // Added items join the dictionary, so two new items never share a name.
                     newItemsCount++;
                     destination.Add(item);
+                    destinationDictionary.Add(mi.Id, mi);
                 }
             }
             return newItemsCount;

@@ -165,9 +165,9 @@ namespace BRIBERIO.Runner
                              if (args.PropertyName == "Progress")
                              {
                                  // Progress is the completed pairs' share plus the runner's own
-                                 // progress. With done=1, measure=16.67 and runner progress 40,
-                                 // that is 56.67. The runner value is added unscaled.
-                                 this.OnProgress(done * measure + runner.Progress);
+                                 // progress scaled to one pair. With done=1, measure=16.67 and
+                                 // runner progress 40, that is 23.33.
+                                 this.OnProgress(done * measure + runner.Progress * measure / 100);
                              }
                          };
                         // An empty or null browser name is mapped to the "*" request.

@@ -44,7 +44,7 @@ namespace BRIBERIO.Runner
             // previous credentials stay as they were.
             if(obj.Length != 3)
             {
-                LogsManager.E<CommandsExecutor>("signin wrong parameters count", new Exception(string.Join(",", obj)));
+                LogsManager.E<CommandsExecutor>("signin wrong parameters count", new Exception(obj.Length + " words"));
                 return;
             }
             CommandsExecutor.App.Domain = obj[0];

@@ -64,9 +64,8 @@ namespace BRIBERIO.Runner
             // The loop ends only after the line "exit" has been passed to Parse as well.
             while (str != "exit")
             {
-                // ReadLine returns null at end of input, and null never equals "exit", so the loop
-                // keeps going.
-                str = Console.ReadLine();
+                // ReadLine returns null at end of input, which ends the console as "exit" does.
+                str = Console.ReadLine() ?? "exit";
                 commandsExecutor.Parse(str);
             }
         }

@@ -135,9 +135,9 @@ namespace BRIBERIO.Store
                         }
                         catch (Exception ex)
                         {
-                            // The error is only logged, so the list holds just what was read
-                            // before it.
+                            // The error is logged and passed on, as a load without a user id does.
                             LogsManager.E<LiteDbStore>("find error", ex);
+                            throw;
                         }
                     }
                     else

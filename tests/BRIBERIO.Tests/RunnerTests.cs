@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using BRIBERIO.Common;
 using BRIBERIO.Model;
 using BRIBERIO.Runner;
@@ -27,18 +29,23 @@ namespace BRIBERIO.Tests
             foreach (var name in new[] { "first", "second", "third" })
                 ContextService.Instance.Save(new Context { Id = name, Name = name });
             var lines = new List<string>();
+            var errors = new List<string>();
             var info = LogsManager.InfoLogCallback;
+            var error = LogsManager.ExceptionLogCallback;
             LogsManager.InfoLogCallback = lines.Add;
+            LogsManager.ExceptionLogCallback = errors.Add;
             try
             {
                 Executor.Parse("show contexts");
                 Executor.Parse("show contexts 1 1");
                 Executor.Parse("show nothing");
                 Executor.Parse("show");
+                Executor.Parse("signin http://127.0.0.1 admin my secret");
             }
             finally
             {
                 LogsManager.InfoLogCallback = info;
+                LogsManager.ExceptionLogCallback = error;
             }
 
             Assert.Contains("- first : first", lines[0]);
@@ -48,6 +55,28 @@ namespace BRIBERIO.Tests
             Assert.DoesNotContain("first : first", lines[1]);
             Assert.EndsWith("module is not found", lines[2]);
             Assert.EndsWith("Incorrect command", lines[3]);
+            // A wrong word count is reported without the words, which hold the password.
+            Assert.Contains("signin wrong parameters count", errors.Single());
+            Assert.DoesNotContain("secret", errors.Single());
+        }
+
+        [Fact]
+        public void Without_arguments_the_runner_reads_commands_until_its_input_ends()
+        {
+            var runner = Process.Start(new ProcessStartInfo("mono", $"\"{RunnerExe()}\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardInput = true
+            });
+            runner.StandardInput.WriteLine("show nothing");
+            runner.StandardInput.Close();
+            var output = runner.StandardOutput.ReadToEnd();
+            Assert.True(runner.WaitForExit(60000));
+
+            Assert.Equal(0, runner.ExitCode);
+            Assert.Contains("module is not found", output);
+            Assert.Contains("Bye", output);
         }
 
         [Fact]
@@ -69,11 +98,8 @@ namespace BRIBERIO.Tests
                 ContextService.Instance.Save(new Context { Id = "context", Sites = { new SiteContext { SiteId = "site", Pages = new List<PageContext> {
                     new PageContext { PageId = "home", Validators = new List<ValidatorContext> { new ValidatorContext { ValidatorId = "heading" } } } } } } });
 
-                var root = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(root, "BRIBERIO.sln")))
-                    root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-                var exe = Path.Combine(root, "007_BRIBERIORunner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
-                var start = new ProcessStartInfo("mono", $"\"{exe}\" domain={signIn.Url} login=runner password=secret contexts=context")
+                // A missing context still counts as one of the two runs, so "context" reports 50 to 100.
+                var start = new ProcessStartInfo("mono", $"\"{RunnerExe()}\" domain={signIn.Url} login=runner password=secret contexts=missing,context")
                 {
                     UseShellExecute = false,
                     RedirectStandardOutput = true,
@@ -87,6 +113,7 @@ namespace BRIBERIO.Tests
                 Assert.Equal(0, runner.ExitCode);
                 Assert.Contains("You are signed in.", output);
                 Assert.Contains("progress: 100", output);
+                Assert.All(Regex.Matches(output, @"progress: ([\d.]+)").Cast<Match>(), m => Assert.InRange(double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), 0, 100));
                 Assert.Contains("BRIBERIO.Runner is finished successfully", output);
                 Assert.Contains("GET /home", site.Requests);
                 var session = SessionService.Instance.GetItems().Single();
@@ -94,6 +121,14 @@ namespace BRIBERIO.Tests
                 Assert.IsType<ValidatorSessionRunnerNodeViewModel>(validator);
                 Assert.Equal(ComponentStatusValue.Successed, validator.ComponentStatus);
             }
+        }
+
+        private static string RunnerExe()
+        {
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "BRIBERIO.sln")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            return Path.Combine(root, "007_BRIBERIORunner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
         }
     }
 }
