@@ -82,6 +82,20 @@ namespace BRIBERIO.Tests
         }
 
         [Fact]
+        public async Task The_inlined_api_error_handler_is_installed_and_takes_page_errors()
+        {
+            using (var adapter = TestSupport.NewRunnerAdapter())
+            {
+                var page = await adapter.GetWebPage(new Uri(_server.Root + "/welcome"));
+
+                page.ExecuteJs(adapter.InlinedApi.GetErrorHandler());
+                Assert.Equal("function", page.ExecuteJs("typeof window.onerror"));
+                page.ExecuteJs("window.onerror('boom', 'page.js', 1)");
+                Assert.Empty(adapter.ComponentState.Errors);
+            }
+        }
+
+        [Fact]
         public async Task A_script_fills_and_submits_the_sign_in_form_and_the_adapter_lands_on_the_next_page()
         {
             using (var adapter = TestSupport.NewRunnerAdapter())

@@ -29,7 +29,7 @@ namespace BRIBERIO.Abstract.API
         public IGlobalObjectAdapter GlobalObject { get; set; }
 
         /// <summary>
-        /// Binds four callbacks by the names page script uses; a renamed key breaks every script
+        /// Binds five callbacks by the names page script uses; a renamed key breaks every script
         /// calling the old name.
         /// </summary>
         public void InjectApiObject(IBrowserAdapter browserAdapter, string objectName)
@@ -39,6 +39,7 @@ namespace BRIBERIO.Abstract.API
             gob.Bind("mutated", Mutated);
             gob.Bind("clearCache", ClearCache);
             gob.Bind("uploadFiles", UploadFiles);
+            gob.Bind("registerError", RegisterError);
         }
 
         private void RegisterError(string[] obj)
@@ -58,12 +59,11 @@ namespace BRIBERIO.Abstract.API
         }
 
         /// <summary>
-        /// Binds only awaitable, mutated, clearCache and uploadFiles, so registerError is not among
-        /// the names InjectApiObject exposes.
+        /// Assigns a page error handler that passes each error to the bound registerError.
         /// </summary>
         public string GetErrorHandler()
         {
-            return "window.onerror = __SVTINLINEDAPI.registerError(error, url, line);";
+            return "window.onerror = function (error, url, line) { __SVTINLINEDAPI.registerError(error, url, line); };";
         }
         public abstract void Mutated(string[] args);
         public abstract void UploadFiles(string[] str);
