@@ -10,7 +10,17 @@ namespace SitesValidationTool.UI.Controls {
         /// True only while the box itself is pushing its password into Text.
         /// </summary>
         bool isOriginal = false;
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof (string), typeof (BindablePasswordBox), new PropertyMetadata(null));
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof (string), typeof (BindablePasswordBox), new PropertyMetadata(null, OnTextChanged));
+
+        /// <summary>
+        /// A binding or style sets Text without the CLR setter, so the new value reaches the box here.
+        /// </summary>
+        static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
+            var box = (BindablePasswordBox)d;
+            if (!box.isOriginal && box.pwdBox.Password != (string)e.NewValue) {
+                box.pwdBox.Password = (string)e.NewValue;
+            }
+        }
 
         public BindablePasswordBox() {
             InitializeComponent();

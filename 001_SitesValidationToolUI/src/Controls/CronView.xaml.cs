@@ -73,7 +73,7 @@ namespace SitesValidationTool.UI.Controls {
 
 		private void OnSelectionChangedWeekDay(object sender, SelectionChangedEventArgs selectionChangedEventArgs) {
 			if (!internalChanges) {
-				if (!WeekDay.SelectedItems.Contains("*") || Day.SelectedItems.Count > 1) {
+				if (!WeekDay.SelectedItems.Contains("*") || WeekDay.SelectedItems.Count > 1) {
 					internalChanges = true;
 					Day.SelectedItems.Clear();
 					internalChanges = false;
@@ -163,6 +163,8 @@ namespace SitesValidationTool.UI.Controls {
 
 		private void setValuesOnListview(ListView listView, string values) {
 			var temp = values.Split(',');
+			// The field replaces the earlier selection.
+			listView.SelectedItems.Clear();
 			foreach (var t in temp) {
 				if (!string.IsNullOrEmpty(t)) {
 					// "?" selects the first item and ignores the rest of the field.
@@ -170,7 +172,8 @@ namespace SitesValidationTool.UI.Controls {
 						listView.SelectedIndex = 0;
 						return;
 					}
-					listView.SelectedItems.Add(t);
+					// A weekday written as its three-letter code selects the item it was cut from.
+					listView.SelectedItems.Add(listView.Items.Cast<string>().FirstOrDefault(x => x.Substring(0, Math.Min(3, x.Length)).ToUpper() == t) ?? t);
 				}
 			}
 			// "*" stays selected only when the field names it.

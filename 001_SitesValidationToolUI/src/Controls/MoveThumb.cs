@@ -45,8 +45,8 @@ namespace SitesValidationTool.UI.Controls {
             RowDefinitionsContainer column = this.DataContext as RowDefinitionsContainer;
             if (column != null)
             {
-                GridLength tempTop = new GridLength(column.TopRowDefinition.ActualHeight + e.VerticalChange);
-                GridLength tempBottom = new GridLength(column.BottomRowDefinition.ActualHeight - e.VerticalChange);
+                GridLength tempTop = new GridLength(Math.Max(0, column.TopRowDefinition.ActualHeight + e.VerticalChange));
+                GridLength tempBottom = new GridLength(Math.Max(0, column.BottomRowDefinition.ActualHeight - e.VerticalChange));
                 // A move applies only if the top row stays above 40 and the bottom above 20
                 // pixels. With rows of 100 and 50, a 35-pixel drag down gives 135 and 15 and is
                 // rejected. Only the bottom row gets a new fixed pixel height.

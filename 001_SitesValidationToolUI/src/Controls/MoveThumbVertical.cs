@@ -38,8 +38,8 @@ namespace SitesValidationTool.UI.Controls{
             // Drags are ignored unless the DataContext is a ColumnDefinitionsContainer.
             ColumnDefinitionsContainer column = this.DataContext as ColumnDefinitionsContainer;
             if (column != null) {
-                GridLength tempLeft = new GridLength(column.LeftColumnDefinition.ActualWidth + e.HorizontalChange);
-                GridLength tempRight = new GridLength(column.RightColumnDefinition.ActualWidth - e.HorizontalChange);
+                GridLength tempLeft = new GridLength(Math.Max(0, column.LeftColumnDefinition.ActualWidth + e.HorizontalChange));
+                GridLength tempRight = new GridLength(Math.Max(0, column.RightColumnDefinition.ActualWidth - e.HorizontalChange));
                 // A move applies only if the left column stays above 40 and the right above 20
                 // pixels. With 100 and 50, a 35-pixel drag right gives 135 and 15 and is rejected.
                 // Only the right column gets a new fixed pixel width.

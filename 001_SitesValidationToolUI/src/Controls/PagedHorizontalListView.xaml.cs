@@ -29,17 +29,21 @@ namespace SitesValidationTool.UI.Controls {
 		private void prepare() {
 			try {
 				SetCollection();
-				DataContextChanged += (sender, args) => {
-					SetCollection();
-				};
+				// Loaded fires again after each unload, so the handler is taken off before it is added.
+				DataContextChanged -= OnDataContextChanged;
+				DataContextChanged += OnDataContextChanged;
 			} catch (Exception e) {
 				LogsManager.E<PagedHorizontalListView>("prepare error", e);
 			}
 		}
 
+		private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs args) {
+			SetCollection();
+		}
+
 		private void SetCollection() {
-			// A source that is not an IList leaves _collection null, and the right button then
-			// keeps its current state.
+			// A source that is not an IList leaves _collection null, and the right button is then
+			// disabled.
 			_collection = ItemsSource as System.Collections.IList;
 			shift = 0;
 			RefreshButtons();
@@ -49,10 +53,10 @@ namespace SitesValidationTool.UI.Controls {
 			if (_leftButton != null) {
 				_leftButton.IsEnabled = shift > 0;
 			}
-			if (_collection != null && _rightButton != null) {
+			if (_rightButton != null) {
 				// With 12 items, shifts 0 and 5 leave it enabled; at 10 it disables, since 15 is
 				// not below 12.
-				_rightButton.IsEnabled = shift + 5 < _collection.Count;
+				_rightButton.IsEnabled = _collection != null && shift + 5 < _collection.Count;
 			}
 		}
 

@@ -234,6 +234,12 @@ namespace SitesValidationTool.UI.Utils
                     // child.
                     target.Children.Add(dragItem);
                 }
+                else if (collection != null && sameTypes(dragItem.Model, target.Model))
+                {
+                    // Dropped on a same-type node in another list, so it joins that list at the
+                    // drop position.
+                    collection.Insert(insertIndex, dragItem);
+                }
                 // The original entry is removed from its source list by the adjusted index.
                 if (dragCollection != null)
                     dragCollection.RemoveAt(dragIndex);

@@ -159,9 +159,9 @@ namespace SitesValidationTool.PresentationRealisations
         public void SetCookie(Site site, System.Net.Cookie cookie)
         {
             // Site.Domain must be an absolute URI, or the Uri constructor throws. The cookie text
-            // is sent with a domain attribute placed before it.
+            // is sent first, followed by a domain attribute for the site's host.
             WebSession.SetCookie(new Uri(site.Domain),
-                $"domain={site.Domain}; {cookie.ToString()}", true, true);
+                $"{cookie.ToString()}; domain={new Uri(site.Domain).Host}", true, true);
         }
     }
 

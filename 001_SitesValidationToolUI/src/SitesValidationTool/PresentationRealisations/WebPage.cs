@@ -90,6 +90,10 @@ namespace SitesValidationTool.PresentationRealisations
                 _browserAdapter.ProcessingEnd();
 
                 _wc.DocumentReady -= WcOnDocumentReady;
+                _wc.AddressChanged -= WcOnAddressChanged;
+                _wc.LoadingFrameFailed -= WcOnLoadingFrameFailed;
+                _wc.LoadingFrame -= WcOnLoadingFrame;
+                _wc.LoadingFrameComplete -= WcOnLoadingFrameComplete;
             }
         }
 
