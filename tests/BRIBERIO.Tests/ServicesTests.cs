@@ -41,6 +41,18 @@ namespace BRIBERIO.Tests
         }
 
         [Fact]
+        public void SiteService_saving_the_same_site_again_keeps_its_password()
+        {
+            NewDataDirectory();
+            var site = new Site { Id = "s1", Name = "Shop", Etag = "1", Password = "secret" };
+            SiteService.Instance.Save(site);
+            site.Etag = "2";
+            SiteService.Instance.Save(site);
+
+            Assert.Equal("secret", SiteService.Instance.GetStoredItems().Single().Password);
+        }
+
+        [Fact]
         public void SessionService_drops_sessions_whose_snapshot_file_is_missing()
         {
             var store = NewDataDirectory();

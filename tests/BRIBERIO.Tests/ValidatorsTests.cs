@@ -34,6 +34,7 @@ namespace BRIBERIO.Tests
             { "/with-400", Page(200, "<html><body><img src='/bad.png' /></body></html>") },
             { "/missing.png", Page(404, "") },
             { "/bad.png", Page(400, "") },
+            { "/plain-then-fatal", Page(200, "<html><body><table class='xe-warning'><tr><td>note</td></tr></table>" + XdebugFatal + "</body></html>") },
             { "/console-error", Page(200, "<html><body><script>console.log('TypeError: x is not a function');</script></body></html>") },
             { "/console-warning", Page(200, "<html><body><script>console.log('just a note');</script></body></html>") },
         };
@@ -111,12 +112,20 @@ namespace BRIBERIO.Tests
         }
 
         [Fact]
-        public void A_404_request_fails_and_a_400_request_passes()
+        public void A_fatal_error_block_is_reported_after_a_matched_block_without_a_header_cell()
+        {
+            var fatal = Run("/plain-then-fatal", typeof(FatalErrorValidationBehavior));
+            Assert.Equal(ComponentStatusValue.Error, fatal.ComponentStatus);
+            Assert.Contains("Call to undefined function boom()", fatal.Errors.Single().Message);
+        }
+
+        [Fact]
+        public void A_404_request_and_a_400_request_fail()
         {
             var failed = Run("/with-404", typeof(RequestsStatusValidationBehavior));
             Assert.Equal(ComponentStatusValue.Error, failed.ComponentStatus);
             Assert.Contains("/missing.png - HTTP 404", failed.Errors.Single().Message);
-            Assert.Equal(ComponentStatusValue.Successed, Run("/with-400", typeof(RequestsStatusValidationBehavior)).ComponentStatus);
+            Assert.Equal(ComponentStatusValue.Error, Run("/with-400", typeof(RequestsStatusValidationBehavior)).ComponentStatus);
         }
 
         [Fact]
@@ -132,6 +141,24 @@ namespace BRIBERIO.Tests
         {
             Assert.Equal(ComponentStatusValue.Successed, Run("/home", Method("js exist"), "String(document.getElementById('main'))", "true").ComponentStatus);
             Assert.Equal(ComponentStatusValue.Successed, Run("/home", Method("js evaluate"), "document.getElementById('main').innerHTML = 'done';%NEW_STEP%'true'", "true").ComponentStatus);
+        }
+
+        [Fact]
+        public void JS_exist_fails_when_an_earlier_subquery_finds_nothing()
+        {
+            Assert.Equal(ComponentStatusValue.Error, Run("/home", Method("js exist"), "String(document.getElementById('none'))%NEW_STEP%String(document.getElementById('main'))", "true").ComponentStatus);
+        }
+
+        [Fact]
+        public void JS_evaluate_fails_on_a_false_step()
+        {
+            Assert.Equal(ComponentStatusValue.Error, Run("/home", Method("js evaluate"), "'false'", "true").ComponentStatus);
+        }
+
+        [Fact]
+        public void JS_evaluate_fails_when_a_native_validator_throws()
+        {
+            Assert.Equal(ComponentStatusValue.Error, Run("/home", Method("js evaluate"), "document.getElementById('main').innerHTML = '[Fiddler] note'; 'true'", "true").ComponentStatus);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace BRIBERIO.Tests
         /// <summary>
         /// Every window WindowsHelper opens: ShowDialog hands the view model to the test's Show.
         /// </summary>
-        private class FakeWindow : ISiteEditor, IPageEditor, IValidatorEditor, IContextEditor, IContextImportWindow, IScheduleEditor, ISessionWindow
+        private class FakeWindow : ISiteEditor, IPageEditor, IValidatorEditor, IContextEditor, IContextImportWindow, IContextCloneWindow, IScheduleEditor, ISessionWindow
         {
             public EventHandler OnClosing { get; set; }
             public object DataContext { get; set; }
@@ -66,6 +66,7 @@ namespace BRIBERIO.Tests
             IocCore.Instance.RegisterType<IValidatorEditor, FakeWindow>();
             IocCore.Instance.RegisterType<IContextEditor, FakeWindow>();
             IocCore.Instance.RegisterType<IContextImportWindow, FakeWindow>();
+            IocCore.Instance.RegisterType<IContextCloneWindow, FakeWindow>();
             IocCore.Instance.RegisterType<IScheduleEditor, FakeWindow>();
             IocCore.Instance.RegisterType<ISessionWindow, FakeWindow>();
             Notes.Shown.Clear();
@@ -184,6 +185,35 @@ namespace BRIBERIO.Tests
             Assert.Null(savedSite.Site);
             Assert.Equal("p1", savedSite.Pages.Single().PageId);
             Assert.Equal(validator.Id, savedSite.Pages.Single().Validators.Single().ValidatorId);
+        }
+
+        [Fact]
+        public void A_cloned_context_leaves_out_the_sites_pages_and_validators_missing_from_the_store()
+        {
+            var site = StoredSite("shop");
+            var page = PageService.Instance.Save(new Page { Id = "p1", Name = "Home", Url = "/" });
+            var validator = ValidatorService.Instance.GetItems().First();
+            ContextService.Instance.Save(new Context { Id = "c1", Name = "Smoke", Sites = new List<SiteContext> {
+                new SiteContext { SiteId = "gone", Pages = new List<PageContext>() },
+                new SiteContext { SiteId = site.Id, Pages = new List<PageContext> {
+                    new PageContext { PageId = page.Id, Validators = new List<ValidatorContext> { new ValidatorContext { ValidatorId = validator.Id }, new ValidatorContext { ValidatorId = "gone" } } },
+                    new PageContext { PageId = "gone", Validators = new List<ValidatorContext>() } } } } });
+            Show = vm =>
+            {
+                var clone = vm as ContextCloneViewModel;
+                if (clone != null) { clone.Save.Execute(null); return; }
+                var editor = (ContextEditViewModel)vm;
+                Assert.True(SpinWait.SpinUntil(() => !editor.Processing, 10000));
+                editor.Clone.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => !editor.Processing, 10000));
+                editor.Name = "Copy";
+                editor.Save.Execute(null);
+            };
+            new ContextListViewModel(ContextService.Instance).Add.Execute(null);
+
+            var copy = ContextService.Instance.GetStoredItems().Single(x => x.Name == "Copy").Sites.Single();
+            Assert.Equal(site.Id, copy.SiteId);
+            Assert.Equal(validator.Id, copy.Pages.Single().Validators.Single().ValidatorId);
         }
 
         [Fact]

@@ -71,7 +71,7 @@ namespace BRIBERIO.Services
                 LoginFailUrl = "index.php?module=Users&action=Login",
                 LoginInputId = "user_name",
                 LoginUrl = "index.php?action=Login",
-                LoginSuccessfulUrl = "dms",
+                LoginSuccessfulUrl = "index.php",
                 Name = "CRM signing bridge",
                 PasswordInputId = "user_password",
                 SignInButtonId = "login_button"

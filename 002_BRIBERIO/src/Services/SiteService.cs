@@ -1,4 +1,5 @@
 using BRIBERIO.Abstract;
+using BRIBERIO.Extensions;
 using BRIBERIO.Ioc;
 using BRIBERIO.Model;
 using BRIBERIO.Utils.Security;
@@ -37,11 +38,11 @@ namespace BRIBERIO.Services
         }
 
         /// <summary>
-        /// This changes the item passed in, so after Save the caller's object holds the encrypted
-        /// password.
+        /// A copy is encrypted, so the caller's object keeps its plain password and can be saved
+        /// again.
         /// </summary>
         protected override Site HandleItemBeforeSave(Site model) {
-            model = base.HandleItemBeforeSave(model);
+            model = base.HandleItemBeforeSave(model).DeepClone();
             model.Password = _encryption.Encrypt(model.Password);
             return model;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using BRIBERIO.Extensions;
 using BRIBERIO.Services;
 using BRIBERIO.Utils.Extensions;
@@ -62,9 +63,10 @@ namespace BRIBERIO.Tools.Api
         private static string[] aggregateQuery(string input, IEnumerable<KeyValuePair<string, Func<string>>> currentDirectives)
         {
             // Each functor runs once, so every occurrence of a directive gets the same value, such
-            // as one random VIN. A null functor gives an empty string.
+            // as one random VIN. A null functor gives an empty string. Placeholders match in any
+            // letter case, as they are found.
             var aggregateQuery = currentDirectives.Aggregate(input, (current, currentDirective) => 
-                current.Replace(currentDirective.Key.AsVariable(), (currentDirective.Value?.Invoke()) ?? "")).Split(new[] { "____NEWLINE____" }, StringSplitOptions.RemoveEmptyEntries).ToArray();
+                Regex.Replace(current, Regex.Escape(currentDirective.Key.AsVariable()), ((currentDirective.Value?.Invoke()) ?? "").Replace("$", "$$"), RegexOptions.IgnoreCase)).Split(new[] { "____NEWLINE____" }, StringSplitOptions.RemoveEmptyEntries).ToArray();
             return aggregateQuery;
         }
     }

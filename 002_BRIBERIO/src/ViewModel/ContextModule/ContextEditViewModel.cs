@@ -54,7 +54,8 @@ namespace BRIBERIO.ViewModel.ContextModule
             {
                 Processing = true;
                 // Stored sites, pages and validators are looked up by id and attached to the
-                // cloned context; an id with no match leaves that reference null.
+                // cloned context; an id with no match leaves that reference null, and the tree
+                // leaves that site, page or validator out.
                 var stored = SiteService.Instance.GetStoredItems();
                 foreach (var siteContext in ctx.CurrentContext.Sites)
                 {
@@ -139,10 +140,10 @@ namespace BRIBERIO.ViewModel.ContextModule
             {
                 try
                 {
-                    foreach (var siteContext in sites)
+                    foreach (var siteContext in sites.Where(x => x.Site != null))
                     {
                         // Matching is done against _context.Children whatever rootCollection is
-                        // passed, and it throws if siteContext.Site is null.
+                        // passed.
                         var existed =
                             _context.Children.FirstOrDefault(x => x.Model.Id == siteContext.Site.Id);
                         //create new Site element and add to root element or add pages if parent element already exist
@@ -160,12 +161,12 @@ namespace BRIBERIO.ViewModel.ContextModule
                         newSite.Expanded = true;
                         // Lazy query. It is enumerated inside the Invoke call, so the page and
                         // validator nodes are created on the UI thread.
-                        var pages = siteContext.Pages.Select(x => new ContextElementViewModel
+                        var pages = siteContext.Pages.Where(x => x.Page != null).Select(x => new ContextElementViewModel
                         {
                             Model = x.Page,
                             Children =
                                 new ObservableCollection<ContextElementViewModel>(
-                                    x.Validators.Select(
+                                    x.Validators.Where(y => y.Validator != null).Select(
                                         y => new ContextElementViewModel {Model = y.Validator}))
                         });
                         invoker.Invoke(()=>newSite.Children.AddRange(pages));

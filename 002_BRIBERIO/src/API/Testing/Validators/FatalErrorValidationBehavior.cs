@@ -56,9 +56,8 @@ namespace BRIBERIO.API.Testing.Validators
                     // Within each matched block, only header cells with this background color are
                     // taken as messages.
                     HtmlNodeCollection nodes = par.SelectNodes(".//th[@bgcolor='#f57900']");
-                    // This throws if a block has no such cell, because SelectNodes then returns
-                    // null.
-                    foreach (var node in nodes)
+                    // A block with no such cell gives null here and adds no message.
+                    foreach (var node in nodes ?? Enumerable.Empty<HtmlNode>())
                     {
                         messages.Add(new ComponentMessage { Message = node.InnerText });
                     }

@@ -14,8 +14,8 @@ using BRIBERIO.ViewModel;
 namespace BRIBERIO.API.Testing.Validators
 {
     /// <summary>
-    /// Runs script steps, then runs every default validator on the resulting page. A failing
-    /// default validator turns the result to "false".
+    /// Runs script steps, then runs every default validator on the resulting page. A last step
+    /// that does not give "true", or a failing default validator, turns the result to "false".
     /// </summary>
     public class JavaScriptExecuteCustomValidationBehavior : CustomValidationBehavior
     {
@@ -46,10 +46,10 @@ namespace BRIBERIO.API.Testing.Validators
                 // script left behind.
                 RunValidators(webPage, stateMachine, defaultValidators);
 
-                /* OK validationResult */
-                if (totalResult == "true")
+                /* OK validationResult: a script result other than "true" fails the check */
+                if (totalResult != "true")
                 {
-                    _totalResult = TRUE;
+                    _totalResult = FALSE;
                 }
             }
             catch (Exception e)
@@ -101,8 +101,9 @@ namespace BRIBERIO.API.Testing.Validators
                 }
                 catch (Exception e)
                 {
-                    // A validator that throws adds an error but does not set "false".
+                    // A validator that throws adds an error and sets "false".
                     _componentState.Errors.Add(ComponentMessagesPool.GetInnerErrorMessage(e));
+                    _totalResult = FALSE;
                 }
             }
         }

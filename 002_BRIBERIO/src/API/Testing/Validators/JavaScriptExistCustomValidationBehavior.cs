@@ -34,8 +34,8 @@ namespace BRIBERIO.API.Testing.Validators
                 // The counter drops twice per loop, so a limit of 10 gives about 5 attempts, each
                 // about 100 ms apart.
                 int counter = ElrorenPreferences.GetJsExecutionMaxTry();
-                // Each subquery starts from "false", and the value returned is the last
-                // subquery's. An earlier failure does not stop the loop.
+                // Each subquery starts from "false"; the first one that never gives a value
+                // ends the loop, so "true" is returned only when every subquery found one.
                 result = FALSE;
 
                 while ((counter--) > 0 && result != TRUE)
@@ -46,6 +46,10 @@ namespace BRIBERIO.API.Testing.Validators
                     stateMachine.ProvideStateAction();
                     result = getStepResult(pageBrowser, stateMachine, subquery);
                     counter--;
+                }
+                if (result != TRUE)
+                {
+                    break;
                 }
             }
             return result;

@@ -11,12 +11,11 @@ namespace BRIBERIO.API.Testing.Validators
     public class RequestsStatusValidationBehavior : IValidationBehavior
     {
         /// <summary>
-        /// Only statuses strictly above 400 count as failures. A 400 response passes and a 401 or
-        /// 500 fails.
+        /// Statuses of 400 and above count as failures. A 400, 404 or 500 response fails.
         /// </summary>
         public IComponentState Validate(IValidator validator, IWebPage webPage, IStateMachine stateMachine)
         {
-            var requests = webPage.Requests.Where(x => x.Status > 400);
+            var requests = webPage.Requests.Where(x => x.Status >= 400);
 
             var componentState = new ComponentState();
             componentState.Logs.Add(ComponentMessagesPool.GetFailedRequestsValidationStartingMessage());
