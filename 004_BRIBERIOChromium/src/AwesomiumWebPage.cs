@@ -40,14 +40,14 @@ namespace BRIBERIO.Chromium
             {
                 LogsManager.SessionLog("wait for action", TargetUrl);
 
-                // Handlers are added on every call and never removed, so repeated calls stack
-                // duplicate subscriptions.
+                // Handlers are added on every call and removed again when it ends.
                 _wc.ProcessCreated += WcOnProcessCreated;
                 mainFrameIsLoaded = false;
                 _browserAdapter.ProcessingStart();
-                // Reset before subscribing to DocumentReady, so that a ready signal raised during
-                // this call is not lost.
-                _actionsWaiter.Reset();
+                // A fresh waiter before subscribing to DocumentReady, so that a ready signal raised
+                // during this call is not lost, and a polling task left from an earlier call sets only
+                // its own waiter.
+                var waiter = _actionsWaiter = new AutoResetEvent(false);
                 _wc.DocumentReady += WcOnDocumentReady;
                 _wc.AddressChanged +=WcOnAddressChanged;
                 
@@ -57,11 +57,11 @@ namespace BRIBERIO.Chromium
                 // check, so the loop runs 62 times before throwing: 60 down to -1.
                 var repeats = 60;
                 // The delegate is async, so StartNew returns a wrapping task; nothing awaits it,
-                // and the background loop only signals the waiter when it finishes.
+                // and the background loop only signals this call's waiter when it finishes.
                 Task.Factory.StartNew(async () =>
                 {
                     await waitForPageActions(stateMachine);
-                    _actionsWaiter.Set();
+                    waiter.Set();
                 });
 
                 while (!_actionsWaiter.WaitOne(1000))
@@ -77,19 +77,24 @@ namespace BRIBERIO.Chromium
             }
             catch (OperationCanceledException)
             {
-                // Cancellation is passed on to the caller; every other exception is only logged,
-                // and the method then returns as if waiting had finished.
+                // Cancellation is passed on to the caller; every other exception is logged, and
+                // all but the timeout end the method as if waiting had finished.
                 throw;
             }
             catch (Exception e)
             {
                 LogsManager.SessionLog("wait for action error", TargetUrl);
                 LogsManager.E<AwesomiumWebPage>("wait for action error",e);                
+                if (e is TimeoutException) throw;
             }
             finally
             {
                 // ProcessingEnd always runs, including after a timeout or cancellation, so it
                 // pairs with ProcessingStart.
+                _wc.ProcessCreated -= WcOnProcessCreated;
+                _wc.DocumentReady -= WcOnDocumentReady;
+                _wc.AddressChanged -= WcOnAddressChanged;
+                _wc.JavascriptRequest -= WcOnJavascriptRequest;
                 _browserAdapter.ProcessingEnd();
             }
         }

@@ -44,12 +44,12 @@ namespace BRIBERIO.Chromium
         }
 
         /// <summary>
-        /// Prepends a domain attribute to the cookie's text; domain must be an absolute URI, or the
-        /// Uri constructor throws.
+        /// Sets the cookie for the site at domain, which must be an absolute URI, or the Uri
+        /// constructor throws.
         /// </summary>
         public void SetCookie(string domain, Cookie cookie)
         {
-            WebSession.SetCookie(new System.Uri(domain), $"domain={domain}; " + cookie, true, true);
+            WebSession.SetCookie(new System.Uri(domain), cookie.ToString(), true, true);
         }
 
         public string Proxy { get; private set; }

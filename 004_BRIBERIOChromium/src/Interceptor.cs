@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Awesomium.Core;
 using System.ComponentModel;
+using System.Threading;
 
 namespace BRIBERIO.Chromium
 {
@@ -22,9 +23,8 @@ namespace BRIBERIO.Chromium
             if (request.ExtraHeaders.Contains("XMLHttpRequest"))
             {
                 response.PropertyChanged += RespOnPropertyChanged;
-                // ++ and -- on a volatile field are not atomic, so concurrent requests can leave
-                // the count off.
-                RequestsCount++;
+                // Interlocked, so concurrent requests do not leave the count off.
+                Interlocked.Increment(ref RequestsCount);
             }
             return response;
 
@@ -39,7 +39,7 @@ namespace BRIBERIO.Chromium
                 {                   
                     // The count drops only once the response's IsDisposed change fires and the
                     // response really is disposed.
-                    RequestsCount--;
+                    Interlocked.Decrement(ref RequestsCount);
                 }
             }
         }

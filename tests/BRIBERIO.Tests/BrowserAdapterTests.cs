@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using BRIBERIO.Abstract;
 using BRIBERIO.Chromium;
@@ -24,6 +25,8 @@ namespace BRIBERIO.Tests
             "<input id='password' name='password' type='password'><button id='go' type='submit'>Sign in</button></form></body></html>";
 
         private readonly List<string> _posted = new List<string>();
+        private readonly List<string> _cookies = new List<string>();
+        private volatile bool _slowAnswered;
         private readonly PageServer _server;
 
         public BrowserAdapterTests()
@@ -41,7 +44,13 @@ namespace BRIBERIO.Tests
         {
             switch (c.Request.Url.AbsolutePath)
             {
-                case "/page": return Tuple.Create(200, Page);
+                case "/page":
+                    lock (_cookies) _cookies.Add(c.Request.Headers["Cookie"]);
+                    return Tuple.Create(200, Page);
+                case "/slow":
+                    Thread.Sleep(2000);
+                    _slowAnswered = true;
+                    return Tuple.Create(200, "done");
                 case "/logo.png": return Tuple.Create(200, "");
                 case "/signin": return Tuple.Create(200, SignIn);
                 case "/signin/post":
@@ -111,6 +120,70 @@ namespace BRIBERIO.Tests
                 Assert.Equal(_server.Root + "/welcome", page.GetUrl());
                 Assert.Equal("Welcome", page.GetTitle());
                 Assert.Contains("<h1>Signed in</h1>", page.GetHtml());
+            }
+        }
+
+        [Fact]
+        public async Task A_cookie_set_on_the_web_session_goes_with_the_next_page_request()
+        {
+            using (var adapter = TestSupport.NewRunnerAdapter())
+            {
+                AwesomiumWebSession.Instance.SetCookie(_server.Root + "/", new Cookie("sid", "abc"));
+                await adapter.GetWebPage(new Uri(_server.Root + "/page"));
+
+                Assert.Equal(new[] { "sid=abc" }, _cookies);
+            }
+        }
+
+        [Fact]
+        public async Task Waiting_on_a_page_that_keeps_changing_ends_in_a_timeout()
+        {
+            using (var adapter = TestSupport.NewRunnerAdapter())
+            {
+                var page = await adapter.GetWebPage(new Uri(_server.Root + "/page"));
+                // The engine here raises no DOMNodeInserted events, so the page's script reports each
+                // change to the inlined API itself, as the watch script would.
+                page.ExecuteJs("var ticker = setInterval(function () { document.body.appendChild(document.createElement('span')); __SVTINLINEDAPI.mutated(); }, 200)");
+                try
+                {
+                    Assert.Throws<TimeoutException>(() => page.WaitForActions(IocCore.Instance.Resolve<IStateMachine>()));
+                }
+                finally
+                {
+                    page.ExecuteJs("clearInterval(ticker)");
+                }
+            }
+        }
+
+        /// <summary>
+        /// A new document ends the first wait while its polling task still sleeps. That task, once it
+        /// finds the page settled, adds its requests to the page and is held there until the second
+        /// wait, for a request made just before it, has begun.
+        /// </summary>
+        [Fact]
+        public async Task A_wait_ended_by_a_new_document_does_not_end_the_next_wait_early()
+        {
+            using (var adapter = TestSupport.NewRunnerAdapter())
+            {
+                var page = await adapter.GetWebPage(new Uri(_server.Root + "/page"));
+                var stateMachine = IocCore.Instance.Resolve<IStateMachine>();
+                var added = new ManualResetEventSlim();
+                var release = new ManualResetEventSlim();
+                page.Requests.CollectionChanged += (s, e) => { added.Set(); release.Wait(10000); };
+
+                var first = Task.Factory.StartNew(() => page.WaitForActions(stateMachine), TaskCreationOptions.LongRunning);
+                Thread.Sleep(300);
+                page.ExecuteJs("location.href = '/welcome'");
+                await first;
+                Assert.True(added.Wait(10000));
+
+                page.ExecuteJs("var x = new XMLHttpRequest(); x.open('GET', '/slow'); x.setRequestHeader('X-Requested-With', 'XMLHttpRequest'); x.send();");
+                var second = Task.Factory.StartNew(() => page.WaitForActions(stateMachine), TaskCreationOptions.LongRunning);
+                Thread.Sleep(300);
+                release.Set();
+                await second;
+
+                Assert.True(_slowAnswered);
             }
         }
     }
