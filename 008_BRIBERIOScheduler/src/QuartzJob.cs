@@ -53,7 +53,7 @@ namespace BRIBERIO.Scheduler
                 var contexts = context.JobDetail.JobDataMap["contexts"] as System.Collections.Generic.List<string>;
                 var browsers = context.JobDetail.JobDataMap["browsers"] as System.Collections.Generic.List<Browser>;
                 var user = context.JobDetail.JobDataMap["user"].ToString();
-                var cron = context.JobDetail.JobDataMap["cron"].ToString();
+                var cron = context.JobDetail.JobDataMap["cron"]?.ToString();
 
                 LogsManager.I<QuartzJob>("starting process");
 
@@ -66,13 +66,13 @@ namespace BRIBERIO.Scheduler
 
                 if(!String.IsNullOrEmpty(id))
                 {
-                    var model = BRIBERIO.Services.ScheduleService.Instance.Find(id).First();
+                    var model = BRIBERIO.Services.ScheduleService.Instance.Find(id).FirstOrDefault();
                     if (model != null)
                     {
                         model.LastFire = DateTime.Now;
-                        // With an empty cron (a repeat-count schedule) this throws inside the try,
-                        // so nothing is saved and only an error is logged.
-                        model.NextFire = _calculator.NextFire(DateTime.Now, cron);
+                        // With an empty cron (a repeat-count schedule) the trigger's next fire time
+                        // is stored.
+                        model.NextFire = string.IsNullOrEmpty(cron) ? (context.NextFireTimeUtc?.LocalDateTime ?? DateTime.MinValue) : _calculator.NextFire(DateTime.Now, cron);
                         // The store writes a record only when its Etag has changed.
                         model.Etag = Guid.NewGuid().ToString("N");
 

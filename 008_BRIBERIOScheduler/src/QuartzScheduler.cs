@@ -129,14 +129,15 @@ namespace BRIBERIO.Scheduler
                 tb.StartAt(schedule.StartAt);
             }
 
-            // An end date is set only while it is still in the future; an end date in the past
-            // leaves the trigger with no end.
+            // An end date is set only while it is still in the future; once it has passed, the
+            // schedule's trigger is removed and nothing is scheduled.
             if(schedule.EndAt > DateTime.Now)
             {
                 tb.EndAt(schedule.EndAt);
             } else
             {
-                tb.StartAt(schedule.StartAt);
+                _scheduler.UnscheduleJob(new TriggerKey(schedule.Id, "triggers")).Wait();
+                return;
             }
 
             ITrigger trigger = tb.Build();
@@ -166,9 +167,10 @@ namespace BRIBERIO.Scheduler
             {
                 SimpleScheduleBuilder b= SimpleScheduleBuilder
                     .Create()
+                    .WithIntervalInMinutes(1)
                     .WithMisfireHandlingInstructionIgnoreMisfires();
                 // Quartz repeat count is added to the first fire, so 3 gives 4 runs; zero or less
-                // means repeat forever.
+                // means repeat forever. Runs are a minute apart, as discovery and auth are.
                 if(s.RepeatCount>0)
                 {
                     b.WithRepeatCount(s.RepeatCount);

@@ -120,6 +120,53 @@ namespace BRIBERIO.Tests
         }
 
         [Fact]
+        public void A_schedule_whose_end_has_passed_does_not_run()
+        {
+            IocCore.Instance.RegisterInstance<IServiceImpl>(new RecordingService());
+            IocCore.Instance.RegisterType<ICronCalculator, CronCalculator>();
+            var user = IocCore.Instance.Resolve<IUserData>();
+            user.UserId = "7";
+            var browsers = new[] { ModelFactory.Create<Browser>("Chrome", null) };
+            var schedule = ScheduleBuilder.Create("ended", new[] { "c1" }, browsers, "* * * * * ?", null,
+                user, DateTime.Now.AddHours(-2), DateTime.Now.AddHours(-1), 0);
+            ScheduleService.Instance.Save(schedule);
+
+            var scheduler = new QuartzScheduler();
+            IocCore.Instance.RegisterInstance<BRIBERIO.Abstract.Schedule.IScheduler>(scheduler);
+            scheduler.Start();
+            try
+            {
+                // Each run of the job stores its LastFire.
+                var stored = WaitFor(() => ScheduleService.Instance.Find(schedule.Id).First(), x => x.LastFire != DateTime.MinValue, 5);
+
+                Assert.Equal(DateTime.MinValue, stored.LastFire);
+            }
+            finally
+            {
+                scheduler.Shutdown();
+            }
+        }
+
+        [Fact]
+        public void A_schedule_without_a_cron_expression_is_scheduled()
+        {
+            var user = IocCore.Instance.Resolve<IUserData>();
+            var schedule = ScheduleBuilder.Create("no cron", new[] { "c1" }, new Browser[0], null, null,
+                user, DateTime.Now.AddDays(1), DateTime.Now.AddDays(2), 3);
+
+            var scheduler = new QuartzScheduler();
+            scheduler.Start();
+            try
+            {
+                scheduler.Schedule(schedule);
+            }
+            finally
+            {
+                scheduler.Shutdown();
+            }
+        }
+
+        [Fact]
         public void CronCalculator_checks_expressions_and_gives_the_next_fire_time()
         {
             var calculator = new CronCalculator();
