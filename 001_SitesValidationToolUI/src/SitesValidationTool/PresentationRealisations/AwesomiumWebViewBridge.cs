@@ -159,9 +159,9 @@ namespace SitesValidationTool.PresentationRealisations
         public void SetCookie(Site site, System.Net.Cookie cookie)
         {
             // Site.Domain must be an absolute URI, or the Uri constructor throws. The cookie text
-            // is sent first, followed by a domain attribute for the site's host.
+            // is sent alone, and the URI gives its domain.
             WebSession.SetCookie(new Uri(site.Domain),
-                $"{cookie.ToString()}; domain={new Uri(site.Domain).Host}", true, true);
+                cookie.ToString(), true, true);
         }
     }
 

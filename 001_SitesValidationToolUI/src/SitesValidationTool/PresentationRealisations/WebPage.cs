@@ -84,6 +84,7 @@ namespace SitesValidationTool.PresentationRealisations
             catch (Exception exc)
             {
                 BRIBERIO.Utils.Nlog.LogsManager.E<WebPage>("wait for action error", exc);
+                if (exc is TimeoutException) throw;
             }
             finally
             {
