@@ -144,20 +144,10 @@ namespace BRIBERIO.Tests
         }
 
         [Fact]
-        public void JS_exist_fails_when_an_earlier_subquery_finds_nothing()
+        public void JS_exist_fails_on_an_earlier_subquery_that_finds_nothing_and_JS_evaluate_on_a_false_step_or_a_throwing_native_validator()
         {
             Assert.Equal(ComponentStatusValue.Error, Run("/home", Method("js exist"), "String(document.getElementById('none'))%NEW_STEP%String(document.getElementById('main'))", "true").ComponentStatus);
-        }
-
-        [Fact]
-        public void JS_evaluate_fails_on_a_false_step()
-        {
             Assert.Equal(ComponentStatusValue.Error, Run("/home", Method("js evaluate"), "'false'", "true").ComponentStatus);
-        }
-
-        [Fact]
-        public void JS_evaluate_fails_when_a_native_validator_throws()
-        {
             Assert.Equal(ComponentStatusValue.Error, Run("/home", Method("js evaluate"), "document.getElementById('main').innerHTML = '[Fiddler] note'; 'true'", "true").ComponentStatus);
         }
     }
