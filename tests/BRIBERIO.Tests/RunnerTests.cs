@@ -128,7 +128,7 @@ namespace BRIBERIO.Tests
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "BRIBERIO.sln")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            return Path.Combine(root, "007_BRIBERIORunner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
+            return Path.Combine(root, "BRIBERIO.Runner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
         }
     }
 }

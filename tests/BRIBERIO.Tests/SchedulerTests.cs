@@ -190,7 +190,7 @@ namespace BRIBERIO.Tests
             {
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             }
-            RunnerServiceImpl.RunnerPath = Path.Combine(root, "007_BRIBERIORunner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
+            RunnerServiceImpl.RunnerPath = Path.Combine(root, "BRIBERIO.Runner", "bin", "Debug", "net48", "BRIBERIO.Runner.exe");
 
             var users = FilesSettings.DataDirectory + "users.json";
             File.WriteAllText(users, "[{\"login\":\"runner\",\"password\":\"secret\",\"user_id\":\"7\"}]");
