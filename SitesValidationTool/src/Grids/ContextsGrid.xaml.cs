@@ -24,7 +24,7 @@ namespace SitesValidationTool.UI.Grids
         /// there.
         /// </summary>
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
-        private void ValidatorsDataGrid_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void ContextsDataGrid_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             DataGridEventsHandler.SelectionChanged<ContextListViewModel, ContextListItemViewModel, Context>(sender, e);
         }
@@ -33,7 +33,7 @@ namespace SitesValidationTool.UI.Grids
         /// When the DataContext is not a ContextListViewModel, the cast yields null and that null
         /// is passed to the editor.
         /// </summary>
-        private void ValidatorsDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void ContextsDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             DataGridEventsHandler.DoubleClick<ContextListItemViewModel>(sender, e, row => WindowsHelper.CreateContextEditor("Edit Context", row, DataContext as ContextListViewModel));
         }
@@ -42,7 +42,7 @@ namespace SitesValidationTool.UI.Grids
         /// PreviewKeyDown tunnels, so keys reach this handler before the DataGrid's own key
         /// handling.
         /// </summary>
-        private void ValidatorsDataGrid_OnPreviewKeyDown(object sender, KeyEventArgs e)
+        private void ContextsDataGrid_OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
             DataGridEventsHandler.KeyDown<ContextListViewModel, ContextListItemViewModel, Context>(sender, e);
         }

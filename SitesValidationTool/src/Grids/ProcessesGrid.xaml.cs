@@ -25,11 +25,11 @@ namespace SitesValidationTool.UI.Grids
         }
 
         /// <summary>
-        /// Despite its name, ProcessesGrid.xaml wires this to MouseDoubleClick, so renaming it
-        /// needs the XAML changed too.
+        /// ProcessesGrid.xaml wires this to MouseDoubleClick, so renaming it needs the XAML
+        /// changed too.
         /// </summary>
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
-        private void ProcessDataGrid_OnMouseClick(object sender, MouseButtonEventArgs e)
+        private void ProcessDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             
         }

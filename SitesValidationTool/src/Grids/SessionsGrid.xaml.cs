@@ -20,17 +20,17 @@ namespace SitesValidationTool.UI.Grids
         }
 
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
-        private void SessionDataGrid_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void SessionsDataGrid_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             DataGridEventsHandler.SelectionChanged<SessionHistoryViewModel, SessionListItemViewModel, Session>(sender, e);
         }
 
         /// <summary>
-        /// Despite its name, SessionsGrid.xaml wires this to MouseDoubleClick, so a rename needs
-        /// the XAML changed too.
+        /// SessionsGrid.xaml wires this to MouseDoubleClick, so a rename needs the XAML changed
+        /// too.
         /// </summary>
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
-        private void SessionDataGrid_OnMouseClick(object sender, MouseButtonEventArgs e)
+        private void SessionsDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             // The method group goes straight in as the callback, so unlike the editor grids no
             // list view model from DataContext reaches it.
