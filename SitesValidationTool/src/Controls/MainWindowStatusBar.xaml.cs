@@ -9,8 +9,7 @@ namespace SitesValidationTool.UI.Controls {
 		public MainWindowStatusBar() {
 			InitializeComponent();
 			// The view model comes from the shared StatusBarManager.
-			var vm = BRIBERIO.ViewModel.StatusBarManager.Instance.GetStatusBarViewModel();
-		    DataContext = vm;
+			DataContext = BRIBERIO.ViewModel.StatusBarManager.Instance.GetStatusBarViewModel();
 
 		}
 	}

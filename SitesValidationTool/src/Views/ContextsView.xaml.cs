@@ -15,8 +15,7 @@ namespace SitesValidationTool.UI.Views
 
             // Builds its own view model over the shared ContextService instance, replacing any
             // inherited DataContext.
-            var ctx = new ContextListViewModel(ContextService.Instance);
-            this.DataContext = ctx;
+            this.DataContext = new ContextListViewModel(ContextService.Instance);
         }
     }
 }

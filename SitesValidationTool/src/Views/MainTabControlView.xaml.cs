@@ -15,9 +15,7 @@ namespace SitesValidationTool.UI.Views
             InitializeComponent();
 
             // The tab control binds to the UserViewModel resolved from the IoC container.
-            var ss = IocCore.Instance.Resolve<UserViewModel>();
-
-            this.DataContext = ss;
+            this.DataContext = IocCore.Instance.Resolve<UserViewModel>();
 
         }
 

@@ -18,9 +18,7 @@ namespace SitesValidationTool.UI.Views
 
             // Each view instance gets its own list view model over the shared PageService
             // instance.
-            var viewModel = new PageListViewModel(PageService.Instance);
-
-            this.DataContext = viewModel;
+            this.DataContext = new PageListViewModel(PageService.Instance);
         }
         /// <summary>
         /// A value set through IViewAdapter replaces the PageListViewModel created in the

@@ -17,8 +17,7 @@ namespace SitesValidationTool.UI.Views
             InitializeComponent();
             // Each view builds its own list view model over the shared RunnerProcessService
             // instance. It has no IViewAdapter, so it cannot be swapped that way.
-            ProcessListViewModel viewHolder = new ProcessListViewModel(RunnerProcessService.Instance);
-            this.DataContext = viewHolder;
+            this.DataContext = new ProcessListViewModel(RunnerProcessService.Instance);
         }
 	}
 }

@@ -14,8 +14,7 @@ namespace SitesValidationTool.UI.Views
             InitializeComponent();
             // Each view gets a fresh ScheduleListViewModel backed by the shared ScheduleService
             // instance.
-            var viewModel = new ScheduleListViewModel(ScheduleService.Instance);
-            this.DataContext = viewModel;
+            this.DataContext = new ScheduleListViewModel(ScheduleService.Instance);
         }
     }
 }

@@ -15,8 +15,7 @@ namespace SitesValidationTool.UI.Views
             InitializeComponent();
             // Each view gets its own SiteListViewModel over the shared SiteService instance.
             // IViewAdapter may replace it later.
-            var viewModel = new SiteListViewModel(SiteService.Instance);
-            this.DataContext = viewModel;
+            this.DataContext = new SiteListViewModel(SiteService.Instance);
         }
 
         object IViewAdapter.DataContext

@@ -17,8 +17,7 @@ namespace SitesValidationTool.UI.Views
 
             // The model is resolved from the IoC container, so its lifetime depends on how
             // UserViewModel is registered.
-            UserViewModel viewModel = IocCore.Instance.Resolve<UserViewModel>();
-            this.DataContext = viewModel;
+            this.DataContext = IocCore.Instance.Resolve<UserViewModel>();
 		}
 	}
 }

@@ -125,8 +125,7 @@ namespace SitesValidationTool.PresentationRealisations
 
             // The session is handed to the IoC container as a constructor argument, so the
             // registered IWebSessionAdapter decides the concrete instance.
-            var instance = IocCore.Instance.Resolve<IWebSessionAdapter>(new object[] { session });
-            Instance = instance;
+            Instance = IocCore.Instance.Resolve<IWebSessionAdapter>(new object[] { session });
         }
 
         public WebSession WebSession
@@ -423,8 +422,7 @@ namespace SitesValidationTool.PresentationRealisations
 
         public IGlobalObjectAdapter CreateGlobalJavascriptObject(string briberioInlinedProxy)
         {
-            var globalObject = new AwesomiumGlobalJsObject((JSObject)_webControl.CreateGlobalJavascriptObject(briberioInlinedProxy));
-            return globalObject;
+            return new AwesomiumGlobalJsObject((JSObject)_webControl.CreateGlobalJavascriptObject(briberioInlinedProxy));
         }
 
         public void ClearSession()

@@ -38,8 +38,7 @@ namespace SitesValidationTool.PresentationRealisations
 
         public static async Task<string> ExecuteWithResult(this WebControl webControl, string jsCode)
         {
-            var fiddlerRequestsListener = new FiddlerRequestsListener();
-            return await webControl.ExecuteWithResult(jsCode, fiddlerRequestsListener).ConfigureAwait(false);
+            return await webControl.ExecuteWithResult(jsCode, new FiddlerRequestsListener()).ConfigureAwait(false);
         }
     }
 }

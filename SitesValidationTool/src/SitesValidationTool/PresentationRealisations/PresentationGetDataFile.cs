@@ -12,8 +12,7 @@ namespace SitesValidationTool.PresentationRealisations
             var userViewModel = BRIBERIO.IOC.IocCore.Instance.Resolve<UserViewModel>();
             // DataDirectory gets no separator added, so it must end with one. Domain "d", UserId
             // "7", "a.txt" gives DataDirectory + "d//7//a.txt".
-            var fullPathToLocalData = new StringBuilder(FilesSettings.DataDirectory).Append(userViewModel.Domain).Append("//").Append(userViewModel.UserId).Append("//").Append(fileName).ToString();
-            return fullPathToLocalData;
+            return new StringBuilder(FilesSettings.DataDirectory).Append(userViewModel.Domain).Append("//").Append(userViewModel.UserId).Append("//").Append(fileName).ToString();
         }
     }
 }

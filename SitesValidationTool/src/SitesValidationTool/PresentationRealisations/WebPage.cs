@@ -24,8 +24,7 @@ namespace SitesValidationTool.PresentationRealisations
 
         public IWebPage GetPage(string expectedUrl)
         {
-            var wp = new WebPage(_wc, _browserAdapter, expectedUrl);
-            return wp;
+            return new WebPage(_wc, _browserAdapter, expectedUrl);
         }
     }
 
