@@ -21,7 +21,7 @@ namespace SitesValidationTool.UI.Controls {
 		/// Holds the expression as "0 minute hour day month weekday"; the seconds field is always
 		/// 0.
 		/// </summary>
-		public static readonly DependencyProperty CronProperty = DependencyProperty.Register("Cron", typeof (string), typeof (CronView), new PropertyMetadata(null, PropertyChangedCallback));
+		public static readonly DependencyProperty CronProperty = DependencyProperty.Register("Cron", typeof (string), typeof (CronView), new PropertyMetadata(null, OnCronChanged));
 		/// <summary>
 		/// True while code rather than the user changes selections or Cron; suppresses the handlers
 		/// that would otherwise feed back into each other.
@@ -115,9 +115,9 @@ namespace SitesValidationTool.UI.Controls {
 
 
 				    // Only writes the next fire time, or an invalid notice, to the console.
-				    var c = new CronCalculator();
-                    if (c.IsValid(Cron)) {
-                        Console.WriteLine(Cron + " next fire: " + c.NextFire(DateTime.Now, Cron));
+				    var calculator = new CronCalculator();
+                    if (calculator.IsValid(Cron)) {
+                        Console.WriteLine(Cron + " next fire: " + calculator.NextFire(DateTime.Now, Cron));
                     }
                     else {
                         Console.WriteLine("invalid cron: " + Cron);
@@ -126,13 +126,13 @@ namespace SitesValidationTool.UI.Controls {
 			}
 		}
 
-		private static void PropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs) {
-			var container = dependencyObject as CronView;
-			if (container != null && !container.internalChanges) {
+		private static void OnCronChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs) {
+			var view = dependencyObject as CronView;
+			if (view != null && !view.internalChanges) {
 				// Runs when Cron is set through the property system, for example by a binding. It
 				// passes the value through the setter so the lists follow, with null passed as an
 				// empty string.
-				container.Cron = (dependencyPropertyChangedEventArgs.NewValue ?? "").ToString();
+				view.Cron = (dependencyPropertyChangedEventArgs.NewValue ?? "").ToString();
 			}
 		}
 
@@ -141,12 +141,12 @@ namespace SitesValidationTool.UI.Controls {
 	        get { return (string)GetValue(CronProperty); }
 	        set {
 	            SetValue(CronProperty, value);
-	            checkCron(value);
+	            selectFromCron(value);
 	            OnPropertyChanged();
 	        }
 	    }
 
-	    private void checkCron(string cron) {
+	    private void selectFromCron(string cron) {
 			if (!internalChanges) {
 				internalChanges = true;
 				// Fields are split on single spaces. Field 0 (seconds) is ignored, and missing
@@ -162,22 +162,22 @@ namespace SitesValidationTool.UI.Controls {
 		}
 
 		private void setValuesOnListview(ListView listView, string values) {
-			var temp = values.Split(',');
+			var items = values.Split(',');
 			// The field replaces the earlier selection.
 			listView.SelectedItems.Clear();
-			foreach (var t in temp) {
-				if (!string.IsNullOrEmpty(t)) {
+			foreach (var item in items) {
+				if (!string.IsNullOrEmpty(item)) {
 					// "?" selects the first item and ignores the rest of the field.
-					if (t == "?") {
+					if (item == "?") {
 						listView.SelectedIndex = 0;
 						return;
 					}
 					// A weekday written as its three-letter code selects the item it was cut from.
-					listView.SelectedItems.Add(listView.Items.Cast<string>().FirstOrDefault(x => x.Substring(0, Math.Min(3, x.Length)).ToUpper() == t) ?? t);
+					listView.SelectedItems.Add(listView.Items.Cast<string>().FirstOrDefault(x => x.Substring(0, Math.Min(3, x.Length)).ToUpper() == item) ?? item);
 				}
 			}
 			// "*" stays selected only when the field names it.
-			if (!temp.Contains("*")) {
+			if (!items.Contains("*")) {
 				listView.SelectedItems.Remove("*");
 			}
 

@@ -21,11 +21,11 @@ namespace SitesValidationTool.UI.Controls {
             this.DragDelta += new DragDeltaEventHandler(this.MoveThumb_DragDelta);
 
             this.Opacity = 1.0;
-            this.MouseEnter += (param0, param1) =>
+            this.MouseEnter += (sender, args) =>
             {
                 this.Opacity = 0.6;
             };
-            this.MouseLeave += (param0, param1) =>
+            this.MouseLeave += (sender, args) =>
             {
                 this.Opacity = 1.0;
             };
@@ -42,17 +42,17 @@ namespace SitesValidationTool.UI.Controls {
         void MoveThumb_DragDelta(object sender, DragDeltaEventArgs e)
         {
             // Drags are ignored unless the DataContext is a RowDefinitionsContainer.
-            RowDefinitionsContainer column = this.DataContext as RowDefinitionsContainer;
-            if (column != null)
+            RowDefinitionsContainer rows = this.DataContext as RowDefinitionsContainer;
+            if (rows != null)
             {
-                GridLength tempTop = new GridLength(Math.Max(0, column.TopRowDefinition.ActualHeight + e.VerticalChange));
-                GridLength tempBottom = new GridLength(Math.Max(0, column.BottomRowDefinition.ActualHeight - e.VerticalChange));
+                GridLength tempTop = new GridLength(Math.Max(0, rows.TopRowDefinition.ActualHeight + e.VerticalChange));
+                GridLength tempBottom = new GridLength(Math.Max(0, rows.BottomRowDefinition.ActualHeight - e.VerticalChange));
                 // A move applies only if the top row stays above 40 and the bottom above 20
                 // pixels. With rows of 100 and 50, a 35-pixel drag down gives 135 and 15 and is
                 // rejected. Only the bottom row gets a new fixed pixel height.
                 if (tempTop.Value > 40 && tempBottom.Value > 20)
                 {
-                    column.BottomRowDefinition.Height = tempBottom;
+                    rows.BottomRowDefinition.Height = tempBottom;
                 }
             }
         }

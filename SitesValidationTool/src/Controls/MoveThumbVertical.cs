@@ -19,10 +19,10 @@ namespace SitesValidationTool.UI.Controls{
             this.DragDelta += new DragDeltaEventHandler(this.MoveThumb_DragDelta);
 
             this.Opacity = 1.0;
-            this.MouseEnter += (param0, param1) => {
+            this.MouseEnter += (sender, args) => {
                 this.Opacity = 0.6;
             };
-            this.MouseLeave += (param0, param1) => {
+            this.MouseLeave += (sender, args) => {
                 this.Opacity = 1.0;
             };
 
@@ -36,15 +36,15 @@ namespace SitesValidationTool.UI.Controls{
         }
         void MoveThumb_DragDelta(object sender, DragDeltaEventArgs e) {
             // Drags are ignored unless the DataContext is a ColumnDefinitionsContainer.
-            ColumnDefinitionsContainer column = this.DataContext as ColumnDefinitionsContainer;
-            if (column != null) {
-                GridLength tempLeft = new GridLength(Math.Max(0, column.LeftColumnDefinition.ActualWidth + e.HorizontalChange));
-                GridLength tempRight = new GridLength(Math.Max(0, column.RightColumnDefinition.ActualWidth - e.HorizontalChange));
+            ColumnDefinitionsContainer columns = this.DataContext as ColumnDefinitionsContainer;
+            if (columns != null) {
+                GridLength tempLeft = new GridLength(Math.Max(0, columns.LeftColumnDefinition.ActualWidth + e.HorizontalChange));
+                GridLength tempRight = new GridLength(Math.Max(0, columns.RightColumnDefinition.ActualWidth - e.HorizontalChange));
                 // A move applies only if the left column stays above 40 and the right above 20
                 // pixels. With 100 and 50, a 35-pixel drag right gives 135 and 15 and is rejected.
                 // Only the right column gets a new fixed pixel width.
                 if (tempLeft.Value > 40 && tempRight.Value > 20) {
-                    column.RightColumnDefinition.Width = tempRight;
+                    columns.RightColumnDefinition.Width = tempRight;
                 }
             }
         }

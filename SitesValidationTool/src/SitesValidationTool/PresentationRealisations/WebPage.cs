@@ -16,10 +16,10 @@ namespace SitesValidationTool.PresentationRealisations
         private IWebView _wc;
         private readonly IBrowserAdapter _browserAdapter;
 
-        public WebPageFactory(IWebView wc, IBrowserAdapter ba)
+        public WebPageFactory(IWebView wc, IBrowserAdapter browserAdapter)
         {
             _wc = wc;
-            _browserAdapter = ba;
+            _browserAdapter = browserAdapter;
         }
 
         public IWebPage GetPage(string expectedUrl)

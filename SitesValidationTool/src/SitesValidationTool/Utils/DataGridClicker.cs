@@ -12,18 +12,18 @@ namespace SitesValidationTool.Utils
         {
             // The action runs only when the click landed inside a DataGridCell, so headers and
             // empty grid space are ignored.
-            var dependencyObject = e.MouseDevice.DirectlyOver;
-            var rowData = ChildsHelper.FindVisualParent<DataGridCell>(dependencyObject as System.Windows.FrameworkElement);
-            if (rowData != null)
+            var element = e.MouseDevice.DirectlyOver;
+            var cell = ChildsHelper.FindVisualParent<DataGridCell>(element as System.Windows.FrameworkElement);
+            if (cell != null)
             {
                 var dataGrid = sender as DataGrid;
                 // Runs only with exactly one selected item of type T. A sender that is not a
                 // DataGrid, a multi-selection or another item type does nothing.
                 if (dataGrid != null && dataGrid.SelectedItems != null && dataGrid.SelectedItems.Count == 1)
                 {
-                    var rowDataSelected = dataGrid.SelectedItem as T;
-                    if (rowDataSelected != null)
-                        action.Invoke(rowDataSelected);
+                    var selectedItem = dataGrid.SelectedItem as T;
+                    if (selectedItem != null)
+                        action.Invoke(selectedItem);
                 }
             }
         }
