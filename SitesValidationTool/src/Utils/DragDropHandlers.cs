@@ -368,7 +368,7 @@ namespace SitesValidationTool.UI.Utils
                 if (confirmService.Result)
                 {
                     var observableCollection = collection as System.Collections.ObjectModel.ObservableCollection<ContextElementViewModel>;
-                    observableCollection.Remove(dropInfo.Data as ContextElementViewModel);
+                    observableCollection.Remove(item);
                 }
             }
 
