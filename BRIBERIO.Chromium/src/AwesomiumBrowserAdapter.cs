@@ -135,9 +135,9 @@ namespace BRIBERIO.Chromium
         {
             return (s, a) =>
             {
-                string b = new StringBuilder(a.EventName).Append(" on ")
+                string message = new StringBuilder(a.EventName).Append(" on ")
                     .Append(a.Url.AbsoluteUri).ToString();
-                ComponentState.Errors.Add(new ComponentMessage { Message = b });
+                ComponentState.Errors.Add(new ComponentMessage { Message = message });
             };
         }
 
@@ -145,10 +145,10 @@ namespace BRIBERIO.Chromium
         {
             return (s, a) =>
             {
-                string b = new StringBuilder(a.Request.ToString()).Append(" with token: ")
+                string message = new StringBuilder(a.Request.ToString()).Append(" with token: ")
                     .Append(a.RequestToken.ToString()).Append(" to ")
                     .Append(a.Url).ToString();
-                ComponentState.Logs.Add(new ComponentMessage { Message = b });
+                ComponentState.Logs.Add(new ComponentMessage { Message = message });
             };
         }
 
@@ -156,8 +156,8 @@ namespace BRIBERIO.Chromium
         {
             return (s, a) =>
             {
-                string b = new StringBuilder(a.Message).Append(" with result: " + a.Result.ToString()).ToString();
-                ComponentState.Logs.Add(new ComponentMessage{Message = b});
+                string message = new StringBuilder(a.Message).Append(" with result: " + a.Result.ToString()).ToString();
+                ComponentState.Logs.Add(new ComponentMessage{Message = message});
             };
         }
 
@@ -165,11 +165,11 @@ namespace BRIBERIO.Chromium
         {
             return (s, a) =>
             {
-                var b = new StringBuilder(a.Message).Append(" @ ")
+                var message = new StringBuilder(a.Message).Append(" @ ")
                     .Append(a.Source).Append(" in line #")
                     .Append(a.LineNumber).ToString();
-                var cme = new ComponentMessage {Message = b};                
-                if (JsErrorConfig.IsPotentialError(b))
+                var cme = new ComponentMessage {Message = message};                
+                if (JsErrorConfig.IsPotentialError(message))
                 {                    
                     ComponentState.Errors.Add(cme);
                 }
@@ -238,23 +238,23 @@ namespace BRIBERIO.Chromium
             {
                 LogsManager.SessionLog("get page", uri.AbsoluteUri);
                 ComponentState = new ComponentState();
-                var w = IocCore.Instance.Resolve<IUiAdapter>();
+                var ui = IocCore.Instance.Resolve<IUiAdapter>();
                 var stateMachine =  IocCore.Instance.Resolve<IStateMachine>();
                 ProcessingStart();          
 
-                using (var rl = getListener())
+                using (var requestListener = getListener())
                 {
                     LogsManager.SessionLog("waiting for previous navigation", uri.AbsoluteUri);
                     bool navigating = false;
 
-                    w.Invoke(() =>
+                    ui.Invoke(() =>
                     {
                         navigating = _webControl.IsNavigating;
                     });
                     while (navigating)
                     {
                         await Task.Factory.StartNew(() => Thread.Sleep(100));
-                        w.Invoke(() =>
+                        ui.Invoke(() =>
                         {
                             navigating = _webControl.IsNavigating;
                         });
@@ -263,7 +263,7 @@ namespace BRIBERIO.Chromium
                     _loadPageWaiter.Reset();
 
                     LogsManager.SessionLog("set url", uri.AbsoluteUri);
-                    w.Invoke(() => _webControl.Source = uri);
+                    ui.Invoke(() => _webControl.Source = uri);
 
                     LogsManager.SessionLog("load page", uri.AbsoluteUri);
                     await Task.Factory.StartNew(() =>
@@ -274,10 +274,10 @@ namespace BRIBERIO.Chromium
                         }
                     });
                     LogsManager.SessionLog("page is loaded, dom is created", uri.AbsoluteUri);
-                    w.Invoke(ErrorCheck);
+                    ui.Invoke(ErrorCheck);
 
                     page = new AwesomiumWebPageFactory(_webControl, this).GetPage(uri.AbsoluteUri);
-                    page.Requests = rl.RequestsLog;                    
+                    page.Requests = requestListener.RequestsLog;                    
                 }
             }
             catch (Exception)
