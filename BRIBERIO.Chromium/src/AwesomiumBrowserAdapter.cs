@@ -184,8 +184,7 @@ namespace BRIBERIO.Chromium
         {
             return (s, a) =>
             {
-                var uri = a.Url;
-                OnAddressChanged(uri.ToString());
+                OnAddressChanged(a.Url.ToString());
             };
         }
 
@@ -299,14 +298,13 @@ namespace BRIBERIO.Chromium
 
         private AbstractRequstListener getListener()
         {
-            var listener = new FiddlerRequestsListener().WithCallback(s =>
+            return new FiddlerRequestsListener().WithCallback(s =>
             {
                 if (OnRequest != null)
                 {
                     OnRequest(this, new UrlEventArgs() {Url = s});
                 }
             });
-            return listener;
         }
 
         public void ProcessingEnd()

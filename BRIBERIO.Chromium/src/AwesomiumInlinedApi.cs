@@ -18,8 +18,7 @@ namespace BRIBERIO.Chromium
 
         public override void Mutated(string[] args)
         {
-            var time = DateTime.Now;
-            MutationTimeStamp = time.ToMutationTimeStamp();
+            MutationTimeStamp = DateTime.Now.ToMutationTimeStamp();
         }
 
         public override void UploadFiles(string[] args)

@@ -146,8 +146,7 @@ namespace BRIBERIO.Chromium
             // The page counts as changing until 600 timestamp units after the last recorded
             // change.
             var allowedMutation = _browserAdapter.InlinedApi.MutationTimeStamp + 600;
-            var isMutating = (now < allowedMutation);
-            return isMutating;
+            return now < allowedMutation;
         }
 
         private void WcOnProcessCreated(object sender, WebViewEventArgs webViewEventArgs) { }
