@@ -52,14 +52,14 @@ namespace BRIBERIO.Runner
             CommandsExecutor.App.Password = obj[2];
         }
 
-        public void Run(params object[] obj)
+        public void Run(params object[] contextIds)
         {
             try
             {
                 // The words after "run" are the context ids; "*" means the first stored context.
                 // With no browsers given, the default browser is used.
-                if (obj.Length > 0)
-                    App.ContextIds = obj.Cast<string>().ToArray();
+                if (contextIds.Length > 0)
+                    App.ContextIds = contextIds.Cast<string>().ToArray();
                 App.Browsers = App.Browsers ?? new[] { "*" };
                 // The app runs only with one complete credential set, either domain+token+uuid or
                 // domain+login+password. Otherwise nothing happens and the message below still
