@@ -17,13 +17,13 @@ namespace BRIBERIO.Scheduler
 
         public DateTime NextFire(DateTime from, string cron)
         {
-            var cron_expression = new CronExpression(cron);
+            var expression = new CronExpression(cron);
 
-            var next_timezone_offset = cron_expression.GetNextValidTimeAfter(from);
+            var nextFire = expression.GetNextValidTimeAfter(from);
 
-            if (next_timezone_offset != null)
+            if (nextFire != null)
             {
-                var next = next_timezone_offset.Value.DateTime.ToLocalTime();
+                var next = nextFire.Value.DateTime.ToLocalTime();
                 return next;
             }
 

@@ -80,9 +80,9 @@ namespace BRIBERIO.Scheduler
 
             LogsManager.I<QuartzScheduler>(schedules.Count + " schedules found");
 
-            foreach(var d in schedules)
+            foreach(var schedule in schedules)
             {
-                addSchedule(d);
+                addSchedule(schedule);
             }
         }
 
