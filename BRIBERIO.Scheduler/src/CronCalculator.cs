@@ -23,8 +23,7 @@ namespace BRIBERIO.Scheduler
 
             if (nextFire != null)
             {
-                var next = nextFire.Value.DateTime.ToLocalTime();
-                return next;
+                return nextFire.Value.DateTime.ToLocalTime();
             }
 
             // DateTime.MinValue means the expression has no fire time after the given moment.

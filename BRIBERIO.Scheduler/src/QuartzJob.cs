@@ -57,7 +57,6 @@ namespace BRIBERIO.Scheduler
 
                 LogsManager.I<QuartzJob>("starting process");
 
-                var monitor = this;
                 // NextFire and LastFire are written only after the run has been launched, so a
                 // failed launch leaves the stored schedule unchanged.
                 this.Process = await serviceImpl.Run(contexts.ToArray(), browsers.Select(x => x.Name).ToArray(), id, user,false);
@@ -82,12 +81,12 @@ namespace BRIBERIO.Scheduler
 
                 // This loop polls once a minute and ends when the runner has deleted its record,
                 // which it does when the run ends.
-                while (monitor.Process != null)
+                while (this.Process != null)
                 {
                     LogsManager.I<QuartzJob>("waiting for process");
 
                     Thread.Sleep(60000);
-                    monitor.Process = BRIBERIO.Services.RunnerProcessService.Instance.Find(monitor.Process.Id).FirstOrDefault();
+                    this.Process = BRIBERIO.Services.RunnerProcessService.Instance.Find(this.Process.Id).FirstOrDefault();
                 }
             }
             catch (Exception e)

@@ -153,14 +153,12 @@ namespace BRIBERIO.Scheduler
 
         private IScheduleBuilder ScheduleOptions(Schedule schedule)
         {
-            var s = schedule;
-
             // A cron expression overrides RepeatCount; the count is used only when the cron is
             // null or empty.
-            if (!string.IsNullOrEmpty(s.CronExpression))
+            if (!string.IsNullOrEmpty(schedule.CronExpression))
             {
                 return CronScheduleBuilder
-                    .CronSchedule(s.CronExpression)                           
+                    .CronSchedule(schedule.CronExpression)                           
                     .WithMisfireHandlingInstructionFireAndProceed();
             }
             else
@@ -171,9 +169,9 @@ namespace BRIBERIO.Scheduler
                     .WithMisfireHandlingInstructionIgnoreMisfires();
                 // Quartz repeat count is added to the first fire, so 3 gives 4 runs; zero or less
                 // means repeat forever. Runs are a minute apart, as discovery and auth are.
-                if(s.RepeatCount>0)
+                if(schedule.RepeatCount>0)
                 {
-                    b.WithRepeatCount(s.RepeatCount);
+                    b.WithRepeatCount(schedule.RepeatCount);
                 } else
                 {
                     b.RepeatForever();
