@@ -44,7 +44,7 @@ namespace BRIBERIO.Abstract
         /// Loads only the models whose ids are listed.
         /// </summary>
         List<T> Load<T>(IEnumerable<string> ids) where T : ModelBase, new();
-        void Delete<T>(T[] p) where T : ModelBase, new();
+        void Delete<T>(T[] items) where T : ModelBase, new();
     }
 
     public interface IDatabaseDefinition

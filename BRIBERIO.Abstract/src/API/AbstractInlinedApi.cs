@@ -42,10 +42,10 @@ namespace BRIBERIO.Abstract.API
             gob.Bind("registerError", RegisterError);
         }
 
-        private void RegisterError(string[] obj)
+        private void RegisterError(string[] args)
         {
-            if (obj != null)
-                Console.WriteLine(String.Join(",", obj));
+            if (args != null)
+                Console.WriteLine(String.Join(",", args));
         }
 
         /// <summary>
@@ -66,6 +66,6 @@ namespace BRIBERIO.Abstract.API
             return "window.onerror = function (error, url, line) { __SVTINLINEDAPI.registerError(error, url, line); };";
         }
         public abstract void Mutated(string[] args);
-        public abstract void UploadFiles(string[] str);
+        public abstract void UploadFiles(string[] args);
     }
 }

@@ -10,9 +10,9 @@ namespace BRIBERIO.Abstract.IOC
         /// <summary>
         /// parametersNames names the constructor parameters to use.
         /// </summary>
-        IIocWrapper RegisterType<TFromType, TOType>(params string[] parametersNames) where TOType : TFromType;
+        IIocWrapper RegisterType<TFromType, TToType>(params string[] parametersNames) where TToType : TFromType;
         IIocWrapper RegisterType<FromType, ToType>() where ToType : FromType;
-        IIocWrapper RegisterInstance<TOType>(TOType instance);
+        IIocWrapper RegisterInstance<TToType>(TToType instance);
         T Resolve<T>();
         object Resolve(Type t);
         /// <summary>
