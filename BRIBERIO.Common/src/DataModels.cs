@@ -191,11 +191,9 @@ namespace BRIBERIO.Common
         {
             // Linear scan; duplicates in Values are harmless. Example: a set of Warnings and
             // Failed contains Failed but not Passed.
-            var result = this.Values.Any(x => x == value);
-
             // Whether the set holds the value; callers use it to group several statuses, such as
             // the non-passing ones, into one check.
-            return result;
+            return this.Values.Any(x => x == value);
         }
     }
 
