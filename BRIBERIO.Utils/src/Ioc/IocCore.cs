@@ -23,14 +23,14 @@ namespace BRIBERIO.Ioc
                 action(this);
         }
 
-        public IIocWrapper RegisterType<TFromType, TOType>(params string[] parametersNames) where TOType : TFromType
+        public IIocWrapper RegisterType<TFromType, TToType>(params string[] parametersNames) where TToType : TFromType
         {
             // The names pick the constructor whose parameters carry them.
-            var ctor = typeof(TOType).GetConstructors().FirstOrDefault(c => c.GetParameters().Select(p => p.Name).SequenceEqual(parametersNames));
+            var ctor = typeof(TToType).GetConstructors().FirstOrDefault(c => c.GetParameters().Select(p => p.Name).SequenceEqual(parametersNames));
             if (ctor == null)
-                _container.RegisterType<TFromType, TOType>();
+                _container.RegisterType<TFromType, TToType>();
             else
-                _container.RegisterType<TFromType, TOType>(new InjectionConstructor(ctor.GetParameters().Select(p => p.ParameterType).ToArray()));
+                _container.RegisterType<TFromType, TToType>(new InjectionConstructor(ctor.GetParameters().Select(p => p.ParameterType).ToArray()));
             return this;
         }
 
@@ -40,7 +40,7 @@ namespace BRIBERIO.Ioc
             return this;
         }
 
-        public IIocWrapper RegisterInstance<TOType>(TOType instance)
+        public IIocWrapper RegisterInstance<TToType>(TToType instance)
         {
             _container.RegisterInstance(instance);
             return this;
