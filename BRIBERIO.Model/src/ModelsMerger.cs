@@ -21,31 +21,31 @@ namespace BRIBERIO.Model
             
             foreach (var item in newItems)
             {
-                // Any item that is not a ModelBase leaves mi null, and mi.Id then throws.
-                var mi = item as ModelBase;
+                // Any item that is not a ModelBase leaves model null, and model.Id then throws.
+                var model = item as ModelBase;
 
-                if (!destinationDictionary.ContainsKey(mi.Id))
+                if (!destinationDictionary.ContainsKey(model.Id))
                 {
                     // Names are compared trimmed and ignoring case, here and in the loop below.
-                    if (destinationDictionary.Values.Any(x => string.Equals(mi.Name.Trim(), x.Name.Trim(), StringComparison.OrdinalIgnoreCase)))
+                    if (destinationDictionary.Values.Any(x => string.Equals(model.Name.Trim(), x.Name.Trim(), StringComparison.OrdinalIgnoreCase)))
                     {
                         var tryNumber = 0;
-                        var newName = mi.Name;
+                        var newName = model.Name;
 
                         // Example: with "A" and "A(1)" taken, the name becomes "A(2)".
                         while (destinationDictionary.Values.Any(x => string.Equals(newName.Trim(), x.Name.Trim(), StringComparison.OrdinalIgnoreCase)))
                         {
                             tryNumber++;
-                            newName = getNewName(tryNumber, mi.Name);
+                            newName = getNewName(tryNumber, model.Name);
                         }
 
                         // Renaming changes the imported object itself.
-                        mi.Name = newName;
+                        model.Name = newName;
                     }
                     // Added items join the dictionary, so two new items never share a name.
                     newItemsCount++;
                     destination.Add(item);
-                    destinationDictionary.Add(mi.Id, mi);
+                    destinationDictionary.Add(model.Id, model);
                 }
             }
             return newItemsCount;

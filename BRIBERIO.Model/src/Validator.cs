@@ -26,9 +26,9 @@ namespace BRIBERIO.Model
         public IComponentState Validate(IWebPage page, IStateMachine stateMachine)
         {
             // A type that is not an IValidationBehavior gives null here, and the next line throws.
-            var vb = Activator.CreateInstance(Behavior) as IValidationBehavior;
+            var behavior = Activator.CreateInstance(Behavior) as IValidationBehavior;
 
-            return vb.Validate(this, page, stateMachine);
+            return behavior.Validate(this, page, stateMachine);
         }
 
         public Validator()

@@ -9,10 +9,10 @@ namespace BRIBERIO.Model.Factories
         /// </summary>
         public static Activity CreateActivity(string name, DateTime dateTime, string userId)
         {
-            var vc = ModelFactory.Create<Activity>(name, userId);
-            vc.Time = dateTime;
+            var activity = ModelFactory.Create<Activity>(name, userId);
+            activity.Time = dateTime;
 
-            return vc;
+            return activity;
         }
     }
 }

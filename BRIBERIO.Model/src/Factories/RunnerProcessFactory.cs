@@ -9,14 +9,14 @@ namespace BRIBERIO.Model.Factories
         /// </summary>
         public static RunnerProcess Create(string name, string scheduleId, string userId)
         {
-            var meta = ModelFactory.Create<RunnerProcess>(name, userId);
+            var process = ModelFactory.Create<RunnerProcess>(name, userId);
 
-            meta.Active = false;
-            meta.ScheduleId = scheduleId;
+            process.Active = false;
+            process.ScheduleId = scheduleId;
             // Local time, not UTC.
-            meta.Started = DateTime.Now;
+            process.Started = DateTime.Now;
 
-            return meta;
+            return process;
         }
     }
 }

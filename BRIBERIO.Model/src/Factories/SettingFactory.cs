@@ -7,10 +7,10 @@ namespace BRIBERIO.Model.Factories
         /// </summary>
         public static Settings CreateSetting(string name, object value, string userId)
         {
-            var vc = ModelFactory.Create<Settings>(name, userId);
-            vc.Value = value;
+            var setting = ModelFactory.Create<Settings>(name, userId);
+            setting.Value = value;
 
-            return vc;
+            return setting;
         }
     }
 }
