@@ -52,8 +52,8 @@ namespace BRIBERIO.Store
             if (File.Exists(fileInfo.FullName))
             {
                 var str = File.ReadAllText(fileInfo.FullName, Encoding.UTF8);
-                var fromDb = Deserialize<T>(str);
-                items.AddRange(fromDb);
+                var fromFile = Deserialize<T>(str);
+                items.AddRange(fromFile);
             }
             return items;
         }
@@ -63,7 +63,7 @@ namespace BRIBERIO.Store
             throw new NotImplementedException();
         }
 
-        public void Delete<T>(T[] p) where T : ModelBase, new()
+        public void Delete<T>(T[] items) where T : ModelBase, new()
         {
             throw new NotImplementedException();
         }
