@@ -25,7 +25,7 @@ namespace BRIBERIO.Scheduler
 
         public string UserId { get; set; }
 
-        public Task<IRunnerProcess> Run(string[] contextIds, string[] browser, string scheduleId, string user, bool hidden)
+        public Task<IRunnerProcess> Run(string[] contextIds, string[] browsers, string scheduleId, string user, bool hidden)
         {
             var process = RunnerProcessFactory.Create("BRIBERIO.Runner process", scheduleId, user);
             RunnerProcessService.Instance.Save(process);
@@ -35,7 +35,7 @@ namespace BRIBERIO.Scheduler
                 "\"token=" + ObnelioApi.Instance.Token + "\"",
                 "\"uuid=" + ObnelioApi.Instance.Uuid + "\"",
                 "\"contexts=" + string.Join(",", contextIds) + "\"",
-                "\"browsers=" + string.Join(",", browser) + "\"",
+                "\"browsers=" + string.Join(",", browsers) + "\"",
                 "\"process=" + process.Id + "\"");
 
             // Off Windows the runner is a Mono program, so it is started through mono.

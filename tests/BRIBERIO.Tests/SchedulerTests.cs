@@ -38,10 +38,10 @@ namespace BRIBERIO.Tests
             public string[] Contexts, Browsers;
             public string ScheduleId;
 
-            public Task<IRunnerProcess> Run(string[] contextIds, string[] browser, string scheduleId, string user, bool hidden)
+            public Task<IRunnerProcess> Run(string[] contextIds, string[] browsers, string scheduleId, string user, bool hidden)
             {
                 Contexts = contextIds;
-                Browsers = browser;
+                Browsers = browsers;
                 ScheduleId = scheduleId;
                 return Task.FromResult<IRunnerProcess>(RunnerProcessFactory.Create("test run", scheduleId, user));
             }

@@ -10,7 +10,7 @@ namespace BRIBERIO.Abstract.API
         /// <summary>
         /// Returns the process record of the started run; Stop takes that record's id.
         /// </summary>
-        Task<Schedule.IRunnerProcess> Run(string[] contextIds, string[] browser, string scheduleId, string user, bool hidden);
+        Task<Schedule.IRunnerProcess> Run(string[] contextIds, string[] browsers, string scheduleId, string user, bool hidden);
         void Stop(string id);
     }
 }

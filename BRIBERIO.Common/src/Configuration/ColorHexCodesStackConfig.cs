@@ -42,7 +42,7 @@ namespace BRIBERIO.Common.Configuration
             // A new Random per call is seeded from the clock, so calls made close together can
             // return the same colour.
             Random r = new Random();
-            // Next(Length) yields 0..Length-1, so with 23 entries any index 0 to 22 is valid.
+            // Next(Length) yields 0..Length-1, so with 21 entries any index 0 to 20 is valid.
             return ColorHexCodesStackConfig.Colors[r.Next(ColorHexCodesStackConfig.Colors.Length)];
         }
     }
