@@ -91,10 +91,9 @@ namespace BRIBERIO.ViewModel.Abstractions
 
 		private static HashSet<string> getSelected(IContainsCategories obj)
 		{
-			var selected = new HashSet<string>(obj.Categories
+			return new HashSet<string>(obj.Categories
 				.Where(x => x.IsSelected)
 				.Select(x => x.Id));
-			return selected;
 		}
 
 		private static void restoreSelected(IContainsCategories obj, HashSet<string> selected)

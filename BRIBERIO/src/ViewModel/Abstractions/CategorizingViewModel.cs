@@ -63,11 +63,10 @@ namespace BRIBERIO.ViewModel.Abstractions
 		public string[] GetCategoriesIds()
 		{
 			// A null list yields an empty array.
-			var ret = (Categories ?? new ObservableCollection<CategoryViewModel>())
+			return (Categories ?? new ObservableCollection<CategoryViewModel>())
 				.Where(y => y.IsSelected)
 				.Select(y => y.Id)
 				.ToArray();
-			return ret;
 		}
 
 		#endregion

@@ -185,9 +185,7 @@ namespace BRIBERIO.ViewModel.ContextModule
         {
             // An empty or null filter matches everything; otherwise a case-insensitive substring
             // match, e.g. "shop" matches "MyShop".
-            var result = string.IsNullOrEmpty(filter) || name.IndexOf(filter, System.StringComparison.OrdinalIgnoreCase) > -1;
-
-            return result;
+            return string.IsNullOrEmpty(filter) || name.IndexOf(filter, System.StringComparison.OrdinalIgnoreCase) > -1;
         }
 
 

@@ -124,8 +124,7 @@ namespace BRIBERIO.ViewModel.ContextModule
 
         private ContextElementViewModel GetContext(Context context)
         {
-            var ctx = new ContextElementViewModel { Expanded = true, Model = context };
-            return ctx;
+            return new ContextElementViewModel { Expanded = true, Model = context };
         }
 
         /// <summary>

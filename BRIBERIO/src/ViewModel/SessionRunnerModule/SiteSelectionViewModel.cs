@@ -134,8 +134,7 @@ namespace BRIBERIO.ViewModel.SessionRunnerModule
         private bool OkCommandCanExecute()
         {
             // OK is enabled only while at least one site is ticked.
-            var can = Sites.Any(x => x.Selected);
-            return can;
+            return Sites.Any(x => x.Selected);
         }
     }
 }
