@@ -21,8 +21,7 @@ namespace BRIBERIO.ViewModel.SessionRunnerModule
         {
             // The machine passes itself as the constructor argument so the resolved state can call
             // back into it.
-            var state = (State) IocCore.Instance.Resolve<T>(new object[] {this});
-            _currentState = state;
+            _currentState = IocCore.Instance.Resolve<T>(new object[] {this});
             StateChanged?.Invoke(this, new EventArgs());
         }
 
