@@ -37,27 +37,27 @@ namespace BRIBERIO.ViewModel.ContextModule
 
             // The root node is built from the same model object, so the Name setter can write
             // straight through to it.
-            _context = GetContext(listItemViewModel.Model);
-            ContextElementViewModel.Add(_context);
+            _rootNode = CreateRootNode(listItemViewModel.Model);
+            ContextElementViewModel.Add(_rootNode);
         }
 
      
         private async void CloneContextExecute()
         {
             //show clone window
-            var ctx = new ContextCloneViewModel();
+            var cloneViewModel = new ContextCloneViewModel();
             // The clone window is expected to block until closed; Accepted and CurrentContext are
             // read only after it returns.
-            WindowsHelper.CreateContextCloneWindow(ctx);
+            WindowsHelper.CreateContextCloneWindow(cloneViewModel);
             //get models
-            if (ctx.Accepted)
+            if (cloneViewModel.Accepted)
             {
                 Processing = true;
                 // Stored sites, pages and validators are looked up by id and attached to the
                 // cloned context; an id with no match leaves that reference null, and the tree
                 // leaves that site, page or validator out.
                 var stored = SiteService.Instance.GetStoredItems();
-                foreach (var siteContext in ctx.CurrentContext.Sites)
+                foreach (var siteContext in cloneViewModel.CurrentContext.Sites)
                 {
                     var fromStore = stored.FirstOrDefault(x => x.Id == siteContext.SiteId);
                     siteContext.Site = fromStore; //if site not exists, but its ok
@@ -87,7 +87,7 @@ namespace BRIBERIO.ViewModel.ContextModule
                 }
                 // Cloned sites go under the existing root; a site already in the tree only gets
                 // the new pages appended, so pages can end up duplicated.
-                await GetElementsFromSites(ctx.CurrentContext.Sites, _context.Children);
+                await GetElementsFromSites(cloneViewModel.CurrentContext.Sites, _rootNode.Children);
                   Processing = false;
 
             }
@@ -102,11 +102,11 @@ namespace BRIBERIO.ViewModel.ContextModule
         {
             Processing = true;
             //create async task for refresh
-           await joinData(this._context, _listItemViewModel.Model.Sites);
+           await joinData(this._rootNode, _listItemViewModel.Model.Sites);
         }
 
 
-        private Task joinData(ContextElementViewModel context,IEnumerable<SiteContext> sitesContexts)
+        private Task joinData(ContextElementViewModel rootNode,IEnumerable<SiteContext> sitesContexts)
         {
             // Runs on a worker thread, and Joiner.Join is awaited by blocking on Result inside it.
             return Task.Factory.StartNew(()=>
@@ -117,12 +117,12 @@ namespace BRIBERIO.ViewModel.ContextModule
                 
                 //async task for create  elements from site [9root] ->[sites]->pages[->validators...]
 
-                GetElementsFromSites(sites, context.Children);
+                GetElementsFromSites(sites, rootNode.Children);
 
             });
         }
 
-        private ContextElementViewModel GetContext(Context context)
+        private ContextElementViewModel CreateRootNode(Context context)
         {
             return new ContextElementViewModel { Expanded = true, Model = context };
         }
@@ -141,10 +141,10 @@ namespace BRIBERIO.ViewModel.ContextModule
                 {
                     foreach (var siteContext in sites.Where(x => x.Site != null))
                     {
-                        // Matching is done against _context.Children whatever rootCollection is
+                        // Matching is done against _rootNode.Children whatever rootCollection is
                         // passed.
                         var existed =
-                            _context.Children.FirstOrDefault(x => x.Model.Id == siteContext.Site.Id);
+                            _rootNode.Children.FirstOrDefault(x => x.Model.Id == siteContext.Site.Id);
                         //create new Site element and add to root element or add pages if parent element already exist
                         ContextElementViewModel newSite = null;
                         if (existed != null)
@@ -192,7 +192,7 @@ namespace BRIBERIO.ViewModel.ContextModule
             });
         }
 
-        private ContextElementViewModel _context;
+        private ContextElementViewModel _rootNode;
         private ObservableCollection<ContextElementViewModel> _contextElementViewModel;
         private ContextCandidatesListViewModel _contextCandidatesListViewModel;
         private string _name;
@@ -231,9 +231,9 @@ namespace BRIBERIO.ViewModel.ContextModule
             set
             {
                 SetProperty(ref _name, value);
-                if (_context != null)
+                if (_rootNode != null)
                 {
-                    _context.Model.Name = Name;
+                    _rootNode.Model.Name = Name;
                     // Notifies the tree collection so the root node's displayed name refreshes;
                     // the collection instance itself is unchanged.
                     OnPropertyChanged(x => ContextElementViewModel);
@@ -302,7 +302,7 @@ namespace BRIBERIO.ViewModel.ContextModule
 
                 PageService.Instance.SaveItems(pages);
 
-                await GetElementsFromSites(new List<SiteContext>() { vm.ImportData.SiteContext }, _context.Children);
+                await GetElementsFromSites(new List<SiteContext>() { vm.ImportData.SiteContext }, _rootNode.Children);
 
                 Processing = false;
             }
@@ -322,13 +322,13 @@ namespace BRIBERIO.ViewModel.ContextModule
             // is saved and the window stays open.
             if (Validate(ContextService.Instance,context))
             {
-                var siteContexts = ContextElementViewModel.FirstOrDefault();
-                if (siteContexts != null)
+                var rootNode = ContextElementViewModel.FirstOrDefault();
+                if (rootNode != null)
                 {
                     // The tree is turned back into ids only; site, page and validator objects are
                     // not saved with the context. The order of sites, pages and validators follows
                     // the node order.
-                    context.Sites = siteContexts.Children.Select(x => new SiteContext()
+                    context.Sites = rootNode.Children.Select(x => new SiteContext()
                     {
                         SiteId=x.Model.Id,
                         Pages= x.Children.Select(y=> new PageContext
