@@ -151,11 +151,11 @@ namespace BRIBERIO.ViewModel.ContextModule
 
             try
             {
-                var module = await GetModule(_service);
+                var candidates = await GetCandidates(_service);
 
                 return new ReadOnlyCollection<ContextCandidateViewModel>
                 (
-                    module.OrderBy(x => x.Model.Name).Where(x => isSuitableCandidate(Filter, x.Model.Name)).Take(count).ToList()
+                    candidates.OrderBy(x => x.Model.Name).Where(x => isSuitableCandidate(Filter, x.Model.Name)).Take(count).ToList()
                 );
             }
             catch (System.OperationCanceledException)
@@ -193,7 +193,7 @@ namespace BRIBERIO.ViewModel.ContextModule
         /// Get candidates
         /// </summary>
         /// <returns>Candidates</returns>
-        private Task<IEnumerable<ContextCandidateViewModel>> GetModule(AbstractItemService<T> service)
+        private Task<IEnumerable<ContextCandidateViewModel>> GetCandidates(AbstractItemService<T> service)
         {
             // Every call reads all items from the service and wraps each one on a worker thread;
             // only FetchTo trims the result.
