@@ -10,22 +10,22 @@ namespace BRIBERIO.MVVM.ViewModelValidation
     /// </summary>
     public class Rule : IRule
     {
-        private readonly Func<string> _func;
-        private readonly AbstractValidableViewModel _obj;
-        private readonly string _propertyname;
+        private readonly Func<string> _getMessage;
+        private readonly AbstractValidableViewModel _viewModel;
+        private readonly string _propertyName;
 
 
-        protected Rule(Func<string> func, AbstractValidableViewModel obj, string propertyName)
+        protected Rule(Func<string> getMessage, AbstractValidableViewModel viewModel, string propertyName)
         {
 
-            this._func = func;
-            this._obj = obj;
-            this._propertyname = propertyName;
+            this._getMessage = getMessage;
+            this._viewModel = viewModel;
+            this._propertyName = propertyName;
         }
 
-        public static Rule Create(Func<string> func, AbstractValidableViewModel obj, string propertyName)
+        public static Rule Create(Func<string> getMessage, AbstractValidableViewModel viewModel, string propertyName)
         {
-            return new Rule(func, obj, propertyName);
+            return new Rule(getMessage, viewModel, propertyName);
         }
 
         /// <summary>
@@ -33,14 +33,14 @@ namespace BRIBERIO.MVVM.ViewModelValidation
         /// </summary>
         public Error Check()
         {
-            if (_func != null)
+            if (_getMessage != null)
             {
-                string message = _func();
+                string message = _getMessage();
                 if (!string.IsNullOrEmpty(message))
                 {
                     return new Error()
                     {
-                        Name = this._propertyname,
+                        Name = this._propertyName,
                         ErrorMessage = message
                     };
                 }
@@ -55,7 +55,7 @@ namespace BRIBERIO.MVVM.ViewModelValidation
         /// </summary>
         public void Notify()
         {
-            _obj.NotifyPropertyChanged(this._propertyname);
+            _viewModel.NotifyPropertyChanged(this._propertyName);
 
         }
     }
