@@ -91,17 +91,17 @@ namespace BRIBERIO.ViewModel.SessionRunnerModule
             // untick all. An empty list unticks nothing.
             if (Sites.Any(x => !x.Selected))
             {
-                All(true);
+                SetAllSelected(true);
             }
             else
             {
-                All(false);
+                SetAllSelected(false);
             }
         }
 
-        private void All(bool val)
+        private void SetAllSelected(bool selected)
         {
-            Sites.ForEach(x => x.Selected = val);
+            Sites.ForEach(x => x.Selected = selected);
         }
 
         private void OkCommandExecute()
