@@ -143,10 +143,10 @@ namespace BRIBERIO.ViewModel.Abstractions
             foreach (object item in items)
             {
                 // Only BindableBase items raise PropertyChanged; others are skipped.
-                var i = item as BindableBase;
-                if (i != null)
+                var bindable = item as BindableBase;
+                if (bindable != null)
                 {
-                    i.PropertyChanged += delegate(object s, PropertyChangedEventArgs a)
+                    bindable.PropertyChanged += delegate(object s, PropertyChangedEventArgs a)
                     {
                         if (onChanged != null)
                         {
