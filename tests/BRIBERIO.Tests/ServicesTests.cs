@@ -6,7 +6,7 @@ using BRIBERIO.Abstract;
 using BRIBERIO.IOC;
 using BRIBERIO.Ioc;
 using BRIBERIO.Model;
-using BRIBERIO.Prduction;
+using BRIBERIO.Production;
 using BRIBERIO.Services;
 using BRIBERIO.Utils;
 using BRIBERIO.Utils.Security;

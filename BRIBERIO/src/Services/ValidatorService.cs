@@ -2,7 +2,7 @@ using BRIBERIO.Abstract;
 using BRIBERIO.API.Testing.Validators;
 using BRIBERIO.Ioc;
 using BRIBERIO.Model;
-using BRIBERIO.Prduction;
+using BRIBERIO.Production;
 using BRIBERIO.Utils;
 using System.Collections.Generic;
 

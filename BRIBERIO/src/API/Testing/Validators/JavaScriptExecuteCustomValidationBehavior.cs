@@ -6,7 +6,7 @@ using BRIBERIO.Abstract.Validation;
 using BRIBERIO.Common;
 using BRIBERIO.Extensions;
 using BRIBERIO.Model;
-using BRIBERIO.Prduction;
+using BRIBERIO.Production;
 using BRIBERIO.Services;
 using BRIBERIO.Utils.Nlog;
 using BRIBERIO.ViewModel;

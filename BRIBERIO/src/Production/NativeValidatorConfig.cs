@@ -3,7 +3,7 @@ using BRIBERIO.Abstract;
 using BRIBERIO.API.Testing.Validators;
 using BRIBERIO.Model;
 
-namespace BRIBERIO.Prduction
+namespace BRIBERIO.Production
 {
     /// <summary>
     /// Built-in validators that users cannot edit. Each Id is a fixed key string.
