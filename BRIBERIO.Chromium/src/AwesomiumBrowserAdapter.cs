@@ -296,7 +296,7 @@ namespace BRIBERIO.Chromium
             _loadPageWaiter.Reset();
         }
 
-        private AbstractRequstListener getListener()
+        private AbstractRequestListener getListener()
         {
             return new FiddlerRequestsListener().WithCallback(s =>
             {

@@ -106,7 +106,7 @@ namespace BRIBERIO.Chromium
         private async Task waitForPageActions(IStateMachine stateMachine)
         {
                 var uiAdapter = IocCore.Instance.Resolve<IUiAdapter>();
-                var requestListener = IocCore.Instance.Resolve<AbstractRequstListener>();
+                var requestListener = IocCore.Instance.Resolve<AbstractRequestListener>();
 
                 while (true)
                 {

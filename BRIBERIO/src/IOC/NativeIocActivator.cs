@@ -44,7 +44,7 @@ namespace BRIBERIO.IOC
                     uc.RegisterInstance<IUserData>(user);
                     uc.RegisterInstance<Encryption>(new Encryption());
                     uc.RegisterType<IStateMachine, API.Testing.StateMachine.StateMachine>();
-                    uc.RegisterType<AbstractRequstListener, FiddlerRequestsListener>();
+                    uc.RegisterType<AbstractRequestListener, FiddlerRequestsListener>();
                 }),
 
                 new Action<IIocWrapper>(uc => InitializeMapper())

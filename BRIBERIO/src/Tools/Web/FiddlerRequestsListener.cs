@@ -11,7 +11,7 @@ namespace BRIBERIO.Tools.Web
     /// <summary>
     /// Listens to the process-wide loopback proxy, which starts on first use of the class.
     /// </summary>
-    public class FiddlerRequestsListener : AbstractRequstListener
+    public class FiddlerRequestsListener : AbstractRequestListener
     {
         private readonly ConcurrentDictionary<Session, bool> _pending = new ConcurrentDictionary<Session, bool>();
 

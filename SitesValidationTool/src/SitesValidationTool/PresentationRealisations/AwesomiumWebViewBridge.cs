@@ -375,7 +375,7 @@ namespace SitesValidationTool.PresentationRealisations
             _loadPageWaiter.Reset();
         }
 
-        private AbstractRequstListener getListener()
+        private AbstractRequestListener getListener()
         {
             var listener = new FiddlerRequestsListener();
 

@@ -9,7 +9,7 @@ namespace BRIBERIO.Tools.Web
     /// <summary>
     /// Records the requests a page makes while an instance lives.
     /// </summary>
-    public abstract class AbstractRequstListener : IDisposable
+    public abstract class AbstractRequestListener : IDisposable
     {
         protected Action<string> OnRequestUrl;
 
@@ -18,7 +18,7 @@ namespace BRIBERIO.Tools.Web
         /// <summary>
         /// The callback gets the URL of each request as it starts.
         /// </summary>
-        public AbstractRequstListener WithCallback(Action<string> onRequestUrl)
+        public AbstractRequestListener WithCallback(Action<string> onRequestUrl)
         {
             OnRequestUrl = onRequestUrl;
             return this;
