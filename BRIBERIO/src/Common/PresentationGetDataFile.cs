@@ -17,11 +17,10 @@ namespace BRIBERIO.Common
             var userViewModel = IocCore.Instance.Resolve<UserViewModel>();
             // Path is DataDirectory, then Domain, then UserId, each joined by "//", ending in
             // data.db.
-            var fileNameTemplate = new StringBuilder(FilesSettings.DataDirectory)
+            return new StringBuilder(FilesSettings.DataDirectory)
                     .Append(userViewModel.Domain).Append("//")
                     .Append(userViewModel.UserId).Append("//")
                     .Append("data.db").ToString();
-            return fileNameTemplate;
         }
     }
 }

@@ -67,8 +67,7 @@ namespace BRIBERIO.Services
         public virtual List<T> Find(params string[] ids){
             var all = GetItems();
             // Keeps only items whose Id matches one of the given ids; no ids gives an empty list.
-            var filtered = all.Where(x => ids.Any(y => x.Id == y));
-            return filtered.ToList();
+            return all.Where(x => ids.Any(y => x.Id == y)).ToList();
         }
 
         /// <summary>

@@ -34,8 +34,7 @@ namespace BRIBERIO.Services
         /// </summary>
         public override List<Category> GetDefaultItems()
         {
-            var categories = base.GetDefaultItems();
-            return categories;
+            return base.GetDefaultItems();
         }
 
         /// <summary>

@@ -63,8 +63,7 @@ namespace BRIBERIO.Services
             {
                 try
                 {                                        
-                    var snapshot = JsonEx.FromJson<RootSessionRunnerNodeViewModel>(jsonContent);                    
-                    return snapshot;
+                    return JsonEx.FromJson<RootSessionRunnerNodeViewModel>(jsonContent);
                 }
                 catch(Exception exc)
                 {
@@ -121,8 +120,7 @@ namespace BRIBERIO.Services
         {
             // Plain string join with no separator: directory "C:\\snaps\\", Id "ab12" and
             // extension ".snap" give "C:\\snaps\\ab12.snap".
-            string path = this.Config.Path + session.Id + FilesSettings.SNAPSHOT_EXTENSION;
-            return path;
+            return this.Config.Path + session.Id + FilesSettings.SNAPSHOT_EXTENSION;
         }
     }
 }

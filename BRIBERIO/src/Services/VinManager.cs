@@ -62,8 +62,7 @@ namespace BRIBERIO.Services
         public string GetRandomVin() {
             // Assumes the upper bound is exclusive: with 3 numbers the index is 0, 1 or 2.
             var index = RandomProvider.GetRandomBetween(0, Vins.Count);
-            var item = Vins[index];
-            return item.Value;
+            return Vins[index].Value;
         }
     }
 }

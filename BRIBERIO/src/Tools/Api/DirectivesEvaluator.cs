@@ -48,16 +48,14 @@ namespace BRIBERIO.Tools.Api
         public static string[] Evaluate(string input)
         {
             var currentDirectives = getCurrentDirectives(input);
-            var evaluated = aggregateQuery(input, currentDirectives);
-            return evaluated;
+            return aggregateQuery(input, currentDirectives);
         }
 
         private static IEnumerable<KeyValuePair<string, Func<string>>> getCurrentDirectives(string input)
         {
             // Only directives that appear in the input are chosen, so their functors run only when
             // used.
-            var currentDirectives = _directivesMap.Where(directive => input.ContainsIgnoreCase(directive.Key.AsVariable()));
-            return currentDirectives;
+            return _directivesMap.Where(directive => input.ContainsIgnoreCase(directive.Key.AsVariable()));
         }
 
         private static string[] aggregateQuery(string input, IEnumerable<KeyValuePair<string, Func<string>>> currentDirectives)
@@ -65,9 +63,8 @@ namespace BRIBERIO.Tools.Api
             // Each functor runs once, so every occurrence of a directive gets the same value, such
             // as one random VIN. A null functor gives an empty string. Placeholders match in any
             // letter case, as they are found.
-            var aggregateQuery = currentDirectives.Aggregate(input, (current, currentDirective) => 
+            return currentDirectives.Aggregate(input, (current, currentDirective) => 
                 Regex.Replace(current, Regex.Escape(currentDirective.Key.AsVariable()), ((currentDirective.Value?.Invoke()) ?? "").Replace("$", "$$"), RegexOptions.IgnoreCase)).Split(new[] { "____NEWLINE____" }, StringSplitOptions.RemoveEmptyEntries).ToArray();
-            return aggregateQuery;
         }
     }
 }

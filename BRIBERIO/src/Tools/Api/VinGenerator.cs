@@ -21,8 +21,7 @@ namespace BRIBERIO.Tools.Api
                 res[index] = Parts[randomIndex];
             }
 
-            var s = new string(res);
-            return s;
+            return new string(res);
         }
     }
 }

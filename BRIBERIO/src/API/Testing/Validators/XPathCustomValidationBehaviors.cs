@@ -39,8 +39,7 @@ namespace BRIBERIO.API.Testing.Validators
             // "true" needs at least one match. No match, where SelectNodes returns null, gives
             // "false".
             var queryResult = doc.DocumentNode.SelectNodes(query.FirstOrDefault()); //I think we can use only one query for this validator
-            var result = queryResult != null && queryResult.Count > 0 ? TRUE : FALSE;
-            return result;
+            return queryResult != null && queryResult.Count > 0 ? TRUE : FALSE;
         }
     }
 }

@@ -27,8 +27,7 @@ namespace BRIBERIO.API.Testing.Validators
                 componentState.ComponentStatus = ComponentStatusValue.Error;
                 // The whole page text is reported as a single message, not just the text of the
                 // matched nodes.
-                string html = doc.DocumentNode.InnerText;
-                componentState.Errors.Add(ComponentMessagesPool.GetMessage(html));
+                componentState.Errors.Add(ComponentMessagesPool.GetMessage(doc.DocumentNode.InnerText));
 
             }
             else
