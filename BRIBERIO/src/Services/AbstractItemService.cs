@@ -76,8 +76,8 @@ namespace BRIBERIO.Services
         /// </summary>
         public virtual T Save(T item) {
 
-            var json = GetDataFile();
-            IStore store = IocCore.Instance.Resolve<IStore>(json);
+            var dataFile = GetDataFile();
+            IStore store = IocCore.Instance.Resolve<IStore>(dataFile);
             var itemBeforeSave = HandleItemBeforeSave(item);
             store.Store(itemBeforeSave);            
             Invalidate();                       
@@ -87,8 +87,8 @@ namespace BRIBERIO.Services
         public virtual T Delete(T item)
         {
 
-            var json = GetDataFile();
-            IStore store = IocCore.Instance.Resolve<IStore>(json);
+            var dataFile = GetDataFile();
+            IStore store = IocCore.Instance.Resolve<IStore>(dataFile);
             store.Delete(item);
             Invalidate();
             return item;
@@ -97,8 +97,8 @@ namespace BRIBERIO.Services
         public virtual T[] Delete(params T[] items)
         {
 
-            var json = GetDataFile();
-            IStore store = IocCore.Instance.Resolve<IStore>(json);
+            var dataFile = GetDataFile();
+            IStore store = IocCore.Instance.Resolve<IStore>(dataFile);
             store.Delete(items);
             Invalidate();
             return items;
@@ -115,8 +115,8 @@ namespace BRIBERIO.Services
 
             try
             {
-                var json = GetDataFile();
-                IStore store = IocCore.Instance.Resolve<IStore>(json);
+                var dataFile = GetDataFile();
+                IStore store = IocCore.Instance.Resolve<IStore>(dataFile);
                 var items = store.Load<T>();
                 result.AddRange(items.Select(HandleItemAfterRestore));
             }
@@ -139,16 +139,16 @@ namespace BRIBERIO.Services
 
             try
             {
-                var json = GetDataFile();
-                IStore store = IocCore.Instance.Resolve<IStore>(json);
+                var dataFile = GetDataFile();
+                IStore store = IocCore.Instance.Resolve<IStore>(dataFile);
                 // Defaults are dropped before syncing, so built-in items are not written to the
                 // store; this relies on how Except compares items.
-                IEnumerable<T> except = items.Except(GetDefaultItems());
-                IEnumerable<T> pastProcess = except.Select(HandleItemBeforeSave);
+                IEnumerable<T> nonDefaultItems = items.Except(GetDefaultItems());
+                IEnumerable<T> itemsToStore = nonDefaultItems.Select(HandleItemBeforeSave);
                     
                 // Sync is given the whole list, so items missing from it are expected to leave the
                 // store; returns false after reporting any error.
-                store.Sync(pastProcess);
+                store.Sync(itemsToStore);
                 Invalidate();
                 return true;
 

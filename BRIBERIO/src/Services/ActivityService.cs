@@ -30,9 +30,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {           
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
             
-            return jsonDb.Get(SystemResource.ActivitiesPath);
+            return dataFiles.Get(SystemResource.ActivitiesPath);
         }
 
         protected override string GetLoadingError() {

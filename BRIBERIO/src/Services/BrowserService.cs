@@ -43,9 +43,9 @@ namespace BRIBERIO.Services
 
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
 
-            return jsonDb.Get(SystemResource.BrowsersPath);
+            return dataFiles.Get(SystemResource.BrowsersPath);
         }
 
         /// <summary>

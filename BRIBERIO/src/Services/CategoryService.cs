@@ -42,9 +42,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
 
-            return jsonDb.Get(SystemResource.CategoriesPath);            
+            return dataFiles.Get(SystemResource.CategoriesPath);            
         }
 
         protected override string GetLoadingError()

@@ -39,8 +39,8 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
-            return jsonDb.Get(SystemResource.ContextsPath);         
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
+            return dataFiles.Get(SystemResource.ContextsPath);         
         }
 
         protected override string GetLoadingError() {

@@ -33,9 +33,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
                        
-            return jsonDb.Get(SystemResource.DirectivesPath);           
+            return dataFiles.Get(SystemResource.DirectivesPath);           
         }
 
         protected override string GetSavingError() {

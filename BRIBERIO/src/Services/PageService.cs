@@ -40,9 +40,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
 
-            return jsonDb.Get(SystemResource.PagesPath);
+            return dataFiles.Get(SystemResource.PagesPath);
         }
 
         protected override string GetLoadingError() {

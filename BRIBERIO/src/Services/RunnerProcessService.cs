@@ -37,9 +37,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
 
-            return jsonDb.Get(SystemResource.RunnerProcessesPath);
+            return dataFiles.Get(SystemResource.RunnerProcessesPath);
         }
 
         /// <summary>

@@ -30,9 +30,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {           
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
 
-            return jsonDb.Get(SystemResource.SchedulesPath);     
+            return dataFiles.Get(SystemResource.SchedulesPath);     
         }
 
         protected override string GetLoadingError() {

@@ -59,9 +59,9 @@ namespace BRIBERIO.Services
 
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
 
-            return jsonDb.Get(SystemResource.SessionsPath);
+            return dataFiles.Get(SystemResource.SessionsPath);
         }
 
         protected override string GetLoadingError() {

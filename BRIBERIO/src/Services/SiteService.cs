@@ -48,8 +48,8 @@ namespace BRIBERIO.Services
         }
 
         protected override string GetDataFile() {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
-            return jsonDb.Get(SystemResource.SitesPath);
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
+            return dataFiles.Get(SystemResource.SitesPath);
         }
 
         /// <summary>

@@ -34,9 +34,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
 
-            return jsonDb.Get(SystemResource.ValidatorsPath);
+            return dataFiles.Get(SystemResource.ValidatorsPath);
         }
 
         protected override string GetLoadingError() {

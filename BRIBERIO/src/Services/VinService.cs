@@ -36,9 +36,9 @@ namespace BRIBERIO.Services
         /// </summary>
         protected override string GetDataFile()
         {
-            IGetDataFile jsonDb = IocCore.Instance.Resolve<IGetDataFile>();
+            IGetDataFile dataFiles = IocCore.Instance.Resolve<IGetDataFile>();
             
-            return jsonDb.Get(SystemResource.VinsPath);                  
+            return dataFiles.Get(SystemResource.VinsPath);                  
         }
 
         protected override string GetLoadingError() {
