@@ -20,11 +20,11 @@ namespace BRIBERIO.Extensions
                 var notification = IocCore.Instance.Resolve<IUserNotificationAdapter>();
                 notification.Show(message);
             }
-            catch(Exception someException)
+            catch(Exception notificationException)
             {
                 // A notification failure is logged under the same message and swallowed, so this
                 // method does not throw from here.
-                LogsManager.E<T>(message, someException);
+                LogsManager.E<T>(message, notificationException);
             }
         }
         /// <summary>
@@ -38,9 +38,9 @@ namespace BRIBERIO.Extensions
                 var notification = IocCore.Instance.Resolve<IUserNotificationAdapter>();
                 notification.Show(message);
             }
-            catch (Exception someException)
+            catch (Exception notificationException)
             {
-                LogsManager.E(t, someException, message);
+                LogsManager.E(t, notificationException, message);
             }
         }
     }

@@ -13,7 +13,7 @@ namespace BRIBERIO.Tools.Api
     /// </summary>
     public class Joiner
     {
-        public Task<IEnumerable<SiteContext>> Join(IEnumerable<SiteContext> sitesInner)
+        public Task<IEnumerable<SiteContext>> Join(IEnumerable<SiteContext> siteContexts)
         {
             // Runs on a thread-pool task and changes the passed contexts in place.
             return Task<IEnumerable<SiteContext>>.Factory.StartNew(() =>
@@ -24,8 +24,8 @@ namespace BRIBERIO.Tools.Api
                 {
                     // Inner joins drop any context whose id has no stored record, so missing
                     // sites, pages or validators vanish without error.
-                    var sites = SiteService.Instance.Find(sitesInner.Select(x => x.SiteId).ToArray());
-                    joinResult = sitesInner.Join(sites, context => context.SiteId, site => site.Id, (context, site) =>
+                    var sites = SiteService.Instance.Find(siteContexts.Select(x => x.SiteId).ToArray());
+                    joinResult = siteContexts.Join(sites, context => context.SiteId, site => site.Id, (context, site) =>
                     {
                         context.Site = site;
 

@@ -13,17 +13,17 @@ namespace BRIBERIO.Tools.Js
         /// </summary>
         public static int GetRandomBetween(int min, int max)
         {
-            var cycle = uint.MaxValue;
+            var sample = uint.MaxValue;
             
             // uint.MaxValue is redrawn so the ratio never reaches 1 and max is never returned.
-            while (cycle == uint.MaxValue)
+            while (sample == uint.MaxValue)
             {
                 var data = new byte[4];
                 CryptoServiceProvider.GetBytes(data);
-                cycle = BitConverter.ToUInt32(data, 0);
+                sample = BitConverter.ToUInt32(data, 0);
             }
 
-            return (int) (min + (max - min) * (cycle / (double) uint.MaxValue));
+            return (int) (min + (max - min) * (sample / (double) uint.MaxValue));
         }
     }
 }

@@ -48,16 +48,16 @@ namespace BRIBERIO.Tools.Mvvm
         protected List<string> RegisterPropertiesWatcher(Expression<Func<TViewModel, object>> selector)
             {
             
-            var PropertyNames = new List<string>();
+            var propertyNames = new List<string>();
             if (selector != null)
                 {
-                procesSelector(PropertyNames, selector);
+                processSelector(propertyNames, selector);
                 }
-            return PropertyNames;
+            return propertyNames;
             }
 
 
-        protected void procesSelector(List<string> properties, Expression<Func<TViewModel, object>> selector)
+        protected void processSelector(List<string> properties, Expression<Func<TViewModel, object>> selector)
             {
             var lambda = selector as LambdaExpression;
             if (lambda.Body is MemberExpression)
@@ -67,8 +67,8 @@ namespace BRIBERIO.Tools.Mvvm
                 }
             else if (lambda.Body is UnaryExpression)
                 {
-                var memStatem = (UnaryExpression)lambda.Body;
-                properties.Add(((MemberExpression) memStatem.Operand).Member.Name);
+                var unaryExpression = (UnaryExpression)lambda.Body;
+                properties.Add(((MemberExpression) unaryExpression.Operand).Member.Name);
                 }
             else if (lambda.Body.NodeType == ExpressionType.New)
                 {
