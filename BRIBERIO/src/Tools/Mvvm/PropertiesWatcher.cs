@@ -59,7 +59,7 @@ namespace BRIBERIO.Tools.Mvvm
 
         protected void processSelector(List<string> properties, Expression<Func<TViewModel, object>> selector)
             {
-            var lambda = selector as LambdaExpression;
+            LambdaExpression lambda = selector;
             if (lambda.Body is MemberExpression)
                 {
                 var memExp = (MemberExpression) lambda.Body;
