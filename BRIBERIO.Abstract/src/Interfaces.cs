@@ -60,40 +60,6 @@ namespace BRIBERIO.Abstract
 
     
 
-    namespace Schedule
-    {
-        public interface IScheduler
-        {
-            void DiscoverSchedules();
-
-            void Start();
-
-            void Shutdown();
-        }
-        /// <summary>
-        /// Ties a scheduled job to the process record that reports its progress.
-        /// </summary>
-        public interface IRunnerJob
-        {
-            IRunnerProcess Process { get; set; }
-        }
-        /// <summary>
-        /// ScheduleId links a run back to the schedule that started it.
-        /// </summary>
-        public interface IRunnerProcess
-        {
-            string Id { get; set; }
-
-            double Progress { get; set; }
-
-            DateTime Started { get; set; }
-
-            bool Active { get; set; }
-
-            string ScheduleId { get; set; }
-        }
-    }
-
     /// <summary>
     /// StateChanged is a settable property, not an event, so assigning it replaces any earlier
     /// handler.
@@ -150,32 +116,6 @@ namespace BRIBERIO.Abstract
         void Invoke(Type browser, object browserView);
     }
     
-
-    namespace UI
-    {
-        /// <summary>
-        /// The lambda overload names the property by expression; the string overload takes the
-        /// caller's member name when none is given.
-        /// </summary>
-        public interface IBindableBase : INotifyPropertyChanged
-        {
-            void OnPropertyChanged<TProperty>(Expression<Func<IBindableBase, TProperty>> propertyLambda);
-            void OnPropertyChanged([CallerMemberName] string name = null);
-        }
-
-        public interface IWindowAdapter
-        {
-            EventHandler OnClosing { get; set; }
-            object DataContext { get; set; }
-            void Close();
-            bool? ShowDialog();
-        }
-        public interface IConfirmDialog
-        {
-            void Show(string message);
-            bool Result { get; set; }
-        }
-    }       
 
     /// <summary>
     /// Proxy is read-only here; a session only exposes the proxy it uses.

@@ -1,3 +1,8 @@
 namespace BRIBERIO.Abstract.UI
 {
+    public interface IConfirmDialog
+    {
+        void Show(string message);
+        bool Result { get; set; }
+    }
 }
