@@ -24,10 +24,6 @@ namespace SitesValidationTool.UI.Grids
             DataGridEventsHandler.SelectionChanged<ProcessListViewModel, ProcessListItemViewModel, RunnerProcess>(sender, e);
         }
 
-        /// <summary>
-        /// ProcessesGrid.xaml wires this to MouseDoubleClick, so renaming it needs the XAML
-        /// changed too.
-        /// </summary>
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
         private void ProcessDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {

@@ -25,10 +25,6 @@ namespace SitesValidationTool.UI.Grids
             DataGridEventsHandler.SelectionChanged<SessionHistoryViewModel, SessionListItemViewModel, Session>(sender, e);
         }
 
-        /// <summary>
-        /// SessionsGrid.xaml wires this to MouseDoubleClick, so a rename needs the XAML changed
-        /// too.
-        /// </summary>
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
         private void SessionsDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
